@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class LogoBonesAnims : MonoBehaviour
+{
+	public AudioSource sound;
+	public AudioSource theme;
+	
+	void SoundFxStart()
+	{
+		sound.Play();
+	}
+	
+	void ThemeStart()
+	{
+		theme.Play();	
+	}
+}
