@@ -107,7 +107,7 @@ public class DialogWin : MonoBehaviour
 
 			statisticParams.Clear();
 			string id = "level" + currentLevel;
-			bool firstPlay = modelLevel.GetValue<bool>(id, "first_play", true);
+			bool firstPlay = modelLevel.GetValue(id, "first_play", true);
 			statisticParams.Add("Level", currentLevel);
 			int  starsCount= 1;
 
