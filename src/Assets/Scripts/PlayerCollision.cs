@@ -70,6 +70,7 @@ public class PlayerCollision : MonoBehaviour {
         }
 
         // Add start place
+        respawnPlaces.RemoveAll(place => place == null);
         respawnPlaces.Add(gameController.GetStartPlace());
 
     }

@@ -141,6 +141,7 @@ public class Menu : MonoBehaviour {
 	//After show all elements
 	void AfterShowAnim ()
 	{
+		ButtonComponentEnable (true);
 		CheckUnlockAnim ();
 	}
 
@@ -152,7 +153,7 @@ public class Menu : MonoBehaviour {
 
 	void ButtonComponentEnable (bool state)
 	{
-		Button [] allButtons = objCanvas.GetComponentsInChildren<Button> ();
+		Button [] allButtons = objCanvas.GetComponentsInChildren<Button> (true);
 		foreach (Button btnOne in allButtons)
 		{
 			btnOne.enabled = state;
@@ -787,12 +788,12 @@ public class Menu : MonoBehaviour {
 				new Vector2 (btn_rect.position.x, btn_rect.position.y),
 				new Vector2 (btn_rect.sizeDelta.x, btn_rect.sizeDelta.y));
 		}
-		else if (tutorialCurName == "collection_first")
+		else if (tutorialCurName == "collection_first" || tutorialCurName == "collection_button")
 		{
 			RectTransform btn_rect = GameObject.Find ("int_panel_collection").GetComponent<RectTransform> ();
 			dlgTutorial.SetActiveFullScreenClk (false);
 			dlgTutorial.AddFuncOnClickFrame (GameObject.Find ("dlg_collection").GetComponent<DialogCollection> ().Show);
-			dlgTutorial.Show ("collection_first", new Vector2(50, 0), new Vector2(600, 255),
+			dlgTutorial.Show (tutorialCurName, new Vector2(50, 0), new Vector2(600, 255),
 				new Vector2 (btn_rect.position.x, btn_rect.position.y),
 				new Vector2 (btn_rect.sizeDelta.x, btn_rect.sizeDelta.y));
 		}

@@ -163,7 +163,7 @@ public class ModelSteam : MonoBehaviour
 			m_nWinLevels3Stars = 0;
 		}
 
-		m_nWinLevels3Stars = value;
+		if (value > 0) m_nWinLevels3Stars = value;
 		levelData.UpdateValueSave("player_info", "m_nWinLevels3Stars", m_nWinLevels3Stars.ToString());
 		GetComponent<SteamStatsAndAchievements>().OnStateAchievementsChange("m_nWinLevels3Stars", m_nWinLevels3Stars);
 	}

@@ -48,6 +48,7 @@ public class PanelStars: MonoBehaviour {
         if (is_active)
         {
             SetDefault();
+            SetTimerActive(true);
         }
 
     }

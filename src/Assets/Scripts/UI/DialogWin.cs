@@ -117,6 +117,7 @@ public class DialogWin : MonoBehaviour
 			} else {
 				if (currentLevel < pnlStars.GetLevelActive()) {
 					starsCount = 3;
+					modelLevel.UpdateValue(id, "first_play", false);
 				} else {
 					starsCount = pnlStars.GetPlayerStarsCount();
 					if (firstPlay) {
