@@ -49,6 +49,7 @@ public class MenuTests
 	{
 		Assert.Contains("selected: btn_lvl_20", Reach(20));
 		Assert.Equal("World 2", Play.Text("txt_pages_caption"));
+		Assert.Equal("- 2 -", Play.Text("txt_pages_count"));
 		string shown = Keys("LeftArrow", "LeftArrow", "LeftArrow", "LeftArrow", "LeftArrow") + Play.Do("wait 0.5");
 		Assert.Contains("selected: btn_lvl_15", shown);
 		Assert.Contains("txt_pages_caption: World 1", shown);
@@ -113,6 +114,17 @@ public class MenuTests
 		Assert.Contains("current profile: 2 (empty)", shown);
 	}
 
+	// A click on a profile row acts on that row's slot, not on the row selected by keys.
+	[Fact]
+	public void ClickedProfileRowIsTheOneChosenOrDeleted()
+	{
+		Reach(20);
+		Assert.Contains("current profile: 2 (empty)", Play.Do("click btn_pause", "click Profile", "click 2 (empty)", "click Select", "wait 0.5"));
+		Assert.Contains("current profile: 2 (empty)", Play.Restart() + Play.Do("click btn_pause", "click Profile"));
+		string shown = Play.Do("click 1 (Level 20)", "click Delete", "click btn_universal_right", "wait 0.5");
+		Assert.Contains("txt_profile_row: 1 (empty)", shown);
+	}
+
 	[Fact]
 	public void DeletingAProfileAsksFirstAndRebuildsTheCurrentOne()
 	{
@@ -169,6 +181,13 @@ public class MenuTests
 		Assert.Contains("dialog dlg_info closed", Keys("Return"));
 		Assert.Contains("dialog dlg_opening closed", Keys("Return"));
 		Assert.Equal("5", Play.Text("txt_panel_goldkey_count"));
+		Assert.Contains("locked worlds 2 3 4", Play.Restart());
+
+		// Enough keys but too few stars: Open, left out of the rows, takes no click either.
+		Reach(16, 15, 5);
+		Assert.Contains("txt_opening_stars_count: 15/20", Keys("Return"));
+		Assert.Contains("txt_info_message: Not enough gold keys", Play.Do("click btn_opening_open"));
+		Assert.Equal("15", Play.Text("txt_panel_goldkey_count"));
 		Assert.Contains("locked worlds 2 3 4", Play.Restart());
 	}
 

@@ -441,6 +441,7 @@ public class Menu : MonoBehaviour {
 		}
 		string title_str = allRows.GetRowText ("str_screen_" + (currentPageNumber+1));
 		txtPagesCaption.GetComponent<Text> ().text = title_str;
+		txtPagesCount.GetComponent<Text>().text = "- " + (currentPageNumber+1) + " -";
 	}
 
 	/// <summary>

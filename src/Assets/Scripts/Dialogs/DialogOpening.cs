@@ -99,7 +99,7 @@ public class DialogOpening : MonoBehaviour {
         }
     }
     public void TryOpenWorld() {
-        if (goldkeyCountPlayer >= priceUnlock) {
+        if (goldkeyCountPlayer >= priceUnlock && mainRows.Contains(objOpenButton)) {
             goldkeyCountPlayer = modelGoldkey.ChangeCount(-priceUnlock);
             pnlGoldKey.GetComponent<PanelGoldkey>().UpdateCount(goldkeyCountPlayer);
             modelLevel.UpdateValue("world" + currentWorld, "world_unlock", true);

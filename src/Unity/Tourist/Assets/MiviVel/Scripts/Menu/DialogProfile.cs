@@ -131,6 +131,7 @@ public class DialogProfile : MonoBehaviour
 		element.Obj = obj;
 		element.Category = category;
 		element.Slot = number_slot;
+		int index = mainRows.Count;
 		mainRows.Add(element);
 
 		obj.transform.SetParent(parent, false);
@@ -138,7 +139,7 @@ public class DialogProfile : MonoBehaviour
 		obj.GetComponent<Text>().text = text;
 
 		if (func != null)
-			obj.GetComponent<Button>().onClick.AddListener(() => { func(); });
+			obj.GetComponent<Button>().onClick.AddListener(() => { numberSelectedRow = index; func(); });
 	}
 
 	private void Select(int direction = 0)
