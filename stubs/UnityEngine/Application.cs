@@ -1,5 +1,6 @@
 // Stand-in for Unity's Application, Time, Screen, Debug and WWW (which reads a local file).
 using System;
+using System.Globalization;
 using System.IO;
 using System.Runtime.InteropServices;
 
@@ -10,7 +11,19 @@ namespace UnityEngine
 		public static string dataPath => Engine.DataPath;
 		public static string streamingAssetsPath => Engine.DataPath + "/StreamingAssets";
 		public static string persistentDataPath => Engine.DataPath + "/Data";
-		public static SystemLanguage systemLanguage => Engine.Language;
+		// The language a test set, else the machine's, as Unity reports the OS language: the UI culture's (LC_ALL, LC_MESSAGES or
+		// LANG on Linux) by its English name; English when the culture is invariant (C, POSIX, unset) or its language not in the enum.
+		public static SystemLanguage systemLanguage
+		{
+			get
+			{
+				if (Engine.Language.HasValue) return Engine.Language.Value;
+				CultureInfo culture = CultureInfo.CurrentUICulture;
+				while (culture.Parent.Name != string.Empty) culture = culture.Parent;
+				SystemLanguage language;
+				return Enum.TryParse(culture.EnglishName, out language) ? language : SystemLanguage.English;
+			}
+		}
 		public static RuntimePlatform platform =>
 			RuntimeInformation.IsOSPlatform(OSPlatform.Windows) ? RuntimePlatform.WindowsPlayer :
 			RuntimeInformation.IsOSPlatform(OSPlatform.OSX) ? RuntimePlatform.OSXPlayer : RuntimePlatform.LinuxPlayer;

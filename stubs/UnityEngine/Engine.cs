@@ -28,7 +28,7 @@ namespace UnityEngine
 		internal static bool Due(float at) => at <= clock + 1e-4;
 
 		public static string DataPath { get; set; }
-		public static SystemLanguage Language { get; set; } = SystemLanguage.English;
+		public static SystemLanguage? Language { get; set; }
 		public static List<string> Log { get; } = new List<string>();
 		public static List<string> Labels { get; } = new List<string>();
 		public static List<(string name, Dictionary<string, object> data)> AnalyticsEvents { get; } = new List<(string, Dictionary<string, object>)>();
@@ -45,7 +45,7 @@ namespace UnityEngine
 			frame = 0;
 			Time.time = Time.deltaTime = 0;
 			clock = 0;
-			Language = SystemLanguage.English;
+			Language = null;
 			Random.rnd = new System.Random(0);
 		}
 
