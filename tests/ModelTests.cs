@@ -226,17 +226,16 @@ public class ModelTests
 		Assert.Contains("open 1-3,", Play.Restart());
 	}
 
-	// Job 24: the menu's texts come from the strings of the system language.
+	// Job 24: the menu's texts come from the shipped strings of the system language.
 	[Fact]
 	public void TextsInTheSystemLanguage()
 	{
 		Play.NewGame();
-		string assets = Path.Combine(Play.DataPath, "StreamingAssets");
-		File.WriteAllText(Path.Combine(assets, "strings_ru.xml"), File.ReadAllText(Path.Combine(assets, "strings_en.xml")).Replace(">World 1<", ">Мир 1<"));
 		Game.Start(Play.DataPath);
 		Engine.Language = SystemLanguage.Russian;
 		Play.Do("wait 2");
 		Assert.Equal("Мир 1", Play.Text("txt_pages_caption"));
+		Assert.Contains("txt_pause_row: Продолжить", Play.Do("press Escape"));
 	}
 
 	// Job 24 rules: a language without its own strings gets English; a text id that is missing gives an empty string.
