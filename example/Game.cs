@@ -360,7 +360,7 @@ public static class Game
 	// The menu's level buttons: which are open, their stars, the locked worlds.
 	static string Levels()
 	{
-		List<GameObject> buttons = Active().Where(obj => obj.name.StartsWith("btn_lvl_") && !obj.name.Contains("_star_")).ToList();
+		List<GameObject> buttons = Active().Where(obj => obj.name.StartsWith("btn_lvl_") && !obj.name.Contains("_star_") && !obj.name.StartsWith("btn_lvl_key_")).ToList();
 		if (buttons.Count == 0) return null;
 		List<int> open = new List<int>();
 		List<string> stars = new List<string>();

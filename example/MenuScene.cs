@@ -13,8 +13,8 @@ public static class MenuScene
 		BlackoutManager blackout = SharedDialogs.Blackout(canvas);
 		GameObject common = SharedDialogs.Common();
 		Locking allLock = Scene.Add<Locking>(common);
+		SharedDialogs.Models(); // before Menu: the models get their data in Start, and Menu.Start reads ModelLogic
 		Menu menu = Scene.Add<Menu>(common);
-		SharedDialogs.Models();
 		SharedDialogs.Sounds(new string[] { "aud_revert" }, new string[] { "aud_menu_theme" });
 
 		menu.objCanvas = canvas;
@@ -45,6 +45,7 @@ public static class MenuScene
 		GameObject level = Scene.Button(samples, "btn_level_sample").gameObject;
 		Scene.Text(level, "txt_btn_level_Sample");
 		for (int i = 1; i <= 3; i++) Scene.Image(level, "btn_level_star_" + i + "_Sample", 30f, 30f, -40f + 40f * (i - 1), -50f);
+		Scene.Image(level, "btn_level_key_Sample", 30f, 30f, 40f, 50f);
 		menu.buttonLevelSample = level;
 
 		Panel<PanelQuest>(canvas, "int_panel_quest", -560f, "dlg_quest");

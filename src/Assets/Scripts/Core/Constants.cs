@@ -64,6 +64,7 @@ public class Menu : MonoBehaviour {
 	private GameXmlParser allRows;
 	private ModelLevel modelLevel;
 	private ModelCollection modelCollection;
+	private ModelLogic modelLogic;
 	private ChangeSkin modelSkins;
 	private ModelQuest modelQuest;
 	private Selecter modelSelecter;
@@ -111,6 +112,7 @@ public class Menu : MonoBehaviour {
 		modelLevel = GameObject.Find ("model_level").GetComponent<ModelLevel> ();
 		modelSelecter = GameObject.Find ("model_selecter").GetComponent<Selecter> ();
 		modelCollection = GameObject.Find ("model_collection").GetComponent<ModelCollection> ();
+		modelLogic = GameObject.Find ("model_logic").GetComponent<ModelLogic> ();
 		modelQuest = GameObject.Find ("model_quest").GetComponent<ModelQuest> ();
 		modelSkins = GameObject.Find ("obj_global").GetComponent<ChangeSkin> ();
 		allRows = GameObject.Find ("obj_common").GetComponent<GameXmlParser> ();
@@ -164,6 +166,7 @@ public class Menu : MonoBehaviour {
 	{
 		string levelNumberSampleName = "txt_btn_level_Sample";
 		string levelStarSampleName = "btn_level_star_";
+		string levelKeySampleName = "btn_level_key_Sample";
 		string screenLockSampleName = "screen_lock_Sample";
 		string screenLevelsSampleName = "screen_levels_Sample";
 
@@ -285,6 +288,13 @@ public class Menu : MonoBehaviour {
 						objStar.SetActive (false);
 					}
 				}
+
+				//Set key sign, shown when level has gold keys inside
+				int goldkey_inside;
+				modelLogic.GetParameter ("level" + level_number, "goldkey_inside", out goldkey_inside);
+				GameObject objKey = GameObject.Find (levelKeySampleName);
+				objKey.name = "btn_lvl_key_" + level_number;
+				objKey.SetActive (goldkey_inside > 0);
 
 				//Setting active and unactive level on game, which already was playd
 				if (level_number > maxPlayerLevel)
