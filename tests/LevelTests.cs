@@ -250,6 +250,15 @@ public class LevelTests
 		Assert.Equal("element_5_3 Item1, element_7_3 Item2, element_9_3 Item3, element_11_3 Item4, element_13_2 Destructible, element_13_3 Destructible", See("things"));
 	}
 
+	// Job 17: a plain level (from 3 on) holds one gold key to take.
+	[Fact]
+	public void PlainLevelHoldsOneGoldKey()
+	{
+		Level(20);
+		Assert.Equal("element_1_0 Goldkey", See("things"));
+		Assert.Contains("txt_panel_goldkey_count: 1", Play.Do("enter #Goldkey", "wait 1"));
+	}
+
 	// Job 17: the collection part and the almanac stay gone on a replay and after a restart of the program; the key is back.
 	[Fact]
 	public void TakenCollectionAndAlmanacStayGoneOnReplay()

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using Steamworks;
 using UnityEngine;
@@ -11,7 +12,7 @@ public class MenuTests
 	static string Reach(int max_level, int keys = 0, int starred = 0, bool seen = true)
 	{
 		Play.NewGame();
-		if (seen) foreach (string id in new[] { "quest_button", "collection_first", "skins_button" }) Play.Save.AddData("tutorials", "tutorial", id);
+		if (seen) foreach (string id in new[] { "quest_button", "collection_first", "skins_button", "collection_button" }) Play.Save.AddData("tutorials", "tutorial", id);
 		for (int i = 1; i <= starred; i++) Play.Save.UpdateValueSave("level" + i, "stars_count", "3");
 		return Play.Progress(max_level, keys);
 	}
@@ -197,10 +198,25 @@ public class MenuTests
 		Play.Do("wait 1");
 		Assert.Contains("dialog dlg_tutorial closed", Keys("Return") + Play.Do("wait 0.1"));
 		Assert.Contains("skins_button", Play.Save.GetListFromSave("tutorials", "tutorial"));
+	}
 
-		// The craft tutorial: once a collection item has all its parts.
-		Play.Save.UpdateValueSave("collection_item_1", "collection_item_params", "crafted = False; parts = True,True,True,True,True");
-		Assert.Contains("txt_tutorial_message: An item is complete: craft it here.", Play.Restart() + Play.Do("wait 0.1"));
+	// Job 5: a win from level 10 on shows the key-inside tutorial once, at that level's key marker; markers only on levels holding gold keys.
+	[Fact]
+	public void KeyInsideTutorialPointsAtTheLevelsKeyMarker()
+	{
+		Reach(10);
+		string logic = Path.Combine(Play.DataPath, "StreamingAssets", "logic.data"), key = "ENCRYPTION_KEY_PLACEHOLDER";
+		File.WriteAllText(logic, Common.DataProtection.Encrypt(Common.DataProtection.Decrypt(File.ReadAllText(logic), key).Replace("<level3><goldkey_inside>1", "<level3><goldkey_inside>0"), key));
+		Play.Restart();
+		Assert.True(GameObject.Find("btn_lvl_key_3") == null && GameObject.Find("btn_lvl_key_10") != null);
+		Play.StartLevel(10);
+		Assert.Contains("txt_tutorial_message: This level still hides a gold key.", Play.Do("enter #EndLevel", "wait 2", "press Return", "wait 5"));
+		Assert.Equal((Vector2)GameObject.Find("btn_lvl_key_10").transform.position, (Vector2)GameObject.Find("btn_tutorial_frame").transform.position);
+		Play.Do("press Return", "wait 1");
+		Assert.Contains("key_inside_level", Play.Save.GetListFromSave("tutorials", "tutorial"));
+		Play.Restart();
+		Play.StartLevel(11);
+		Assert.DoesNotContain("dlg_tutorial", Play.Do("enter #EndLevel", "wait 2", "press Return", "wait 5"));
 	}
 
 	// Job 9: the menu's pause rows open their dialogs; Cancel steps back one dialog at a time; Resume closes the pause.

@@ -149,22 +149,25 @@ public class ModelTests
 		Assert.Equal(4, Keys());
 	}
 
-	// Job 8: the part found in level 1 completes an item: the marker shows, it is crafted for its gold keys.
+	// Job 8: the parts found in levels 1-5 complete an item: the marker and the craft tutorial show, it is crafted for its gold keys.
 	[Fact]
-	public void CollectionPartFoundCompletesAnItemToCraft()
+	public void CollectionPartsFoundCompleteAnItemToCraft()
 	{
 		Play.NewGame();
-		Play.Save.UpdateValueSave("collection_item_1", "collection_item_params", "crafted = False; parts = False,True,True,True,True");
-		Play.Progress(3, 2);
-		CloseTutorial();
-		Assert.False(Shown("spr_panel_collection_sing"));
-		Play.StartLevel(1);
-		Play.Do("enter element_18_3", "enter element_19_3", "wait 2", "press Return", "wait 4");
+		for (int level = 1; level <= 5; level++)
+		{
+			CloseTutorial();
+			Assert.False(Shown("spr_panel_collection_sing"));
+			Play.StartLevel(level);
+			Play.Do("enter #Collection", "enter #EndLevel", "wait 2", "press Return", "wait 5");
+		}
 		Assert.True(Shown("spr_panel_collection_sing"));
-		Assert.Contains("dialog dlg_collection opened", Play.Do("click btn_panel_collection"));
+		Assert.Equal("An item is complete: craft it here.", Play.Text("txt_tutorial_message"));
+		Assert.Contains("dialog dlg_collection opened", Play.Do("click btn_tutorial_frame"));
 		Play.Do("press DownArrow", "press Return");
 		Assert.Equal("1/15", Play.Text("txt_collection_counter"));
-		Assert.Equal(0, Keys());
+		Assert.Equal(13, Keys());
+		Assert.Contains("collection_button", Play.Save.GetListFromSave("tutorials", "tutorial"));
 		Assert.Contains("mark hidden: btn_panel_collection/spr_panel_collection_sing", Play.Do("press Escape", "wait 1"));
 	}
 
