@@ -257,9 +257,9 @@ public class PlayerBody : MonoBehaviour
 		BoxCollider2D shape = colliders.GetComponentInChildren<BoxCollider2D>();
 		if (shape != null)
 		{
-			Vector2 center = (Vector2)pos + shape.offset + new Vector2(v.x * dt, 0f);
+			Vector2 center = (Vector2)pos + shape.offset, step = new Vector2(v.x * dt, 0f);
 			Vector2 half = shape.size / 2f - new Vector2(0f, 0.05f);
-			if (!Solid(center - half, center + half).Any()) pos.x += v.x * dt;
+			if (!Solid(center + step - half, center + step + half).Any() || Depth(center + step - half, center + step + half) < Depth(center - half, center + half)) pos.x += v.x * dt;
 		}
 		pos.y += v.y * dt;
 		CheckGround check = checks.GetComponentInChildren<CheckGround>();
@@ -278,6 +278,18 @@ public class PlayerBody : MonoBehaviour
 	static IEnumerable<Collider2D> Solid(Vector2 a, Vector2 b)
 	{
 		return Physics2D.OverlapAreaAll(a, b).Where(c => !c.isTrigger && c.tag != "Player" && c.GetComponent<Rigidbody2D>() == null);
+	}
+
+	// How far the box reaches sideways into the solids it overlaps: a move that leaves or lessens the overlap is allowed.
+	static float Depth(Vector2 a, Vector2 b)
+	{
+		return Solid(a, b).Sum(col => Mathf.Min(b.x, Side(col, 1f)) - Mathf.Max(a.x, Side(col, -1f)));
+	}
+
+	static float Side(Collider2D col, float sign)
+	{
+		BoxCollider2D box = col as BoxCollider2D;
+		return col.transform.position.x + (box != null ? box.offset.x + sign * box.size.x / 2f : ((PolygonCollider2D)col).points.Max(p => sign * p.x) * sign);
 	}
 
 	static float Top(Collider2D col)

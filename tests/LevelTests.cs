@@ -109,6 +109,19 @@ public class LevelTests
 		Assert.DoesNotContain("Item1", See("things"));
 	}
 
+	// Job 15: with the hands its box overlaps the wall it stands at: it walks away from it; the wall still stops a walk into it.
+	[Fact]
+	public void PlayerWalksAwayFromAWallItOverlaps()
+	{
+		Level(1);
+		Play.Do("hold LeftArrow", "wait 1", "release LeftArrow", "enter element_5_3", "press Q", "enter element_7_3", "press Q");
+		float wall = Pos().x;
+		Play.Do("hold RightArrow", "wait 1", "release RightArrow");
+		Assert.True(Pos().x > wall + 2f);
+		Play.Do("hold LeftArrow", "wait 3");
+		Assert.True(Pos().x >= wall);
+	}
+
 	// Job 15: body first, then hands, feet and a tool (refused before); the collider set, the parts shown, the Use indicator; jumps only from the ground.
 	[Fact]
 	public void PlayerTakesPartsInOrderAndJumpsFromTheGround()
