@@ -16,7 +16,12 @@ public static class LevelScene
 		BlackoutManager blackout = SharedDialogs.Blackout(canvas);
 		SharedDialogs.Models(); // before obj_common: the models get their data in Start, and GameController.Start reads ModelLogic
 		GameObject common = SharedDialogs.Common();
+		// The dialogs start before GameController, as Unity's scene leaves them: their Start hides their content, so GameController.Start
+		// switches off only the level's own buttons still shown. DialogWin and DialogFail read the level from its field (its Start sets it again).
+		GameObject[] dialogs = { Win(canvas, common), Fail(canvas, common), Character(canvas), SharedDialogs.Pause(canvas).gameObject,
+			SharedDialogs.Control(canvas).gameObject, SharedDialogs.Audio(canvas).gameObject, SharedDialogs.Info(canvas).gameObject, SharedDialogs.Tutorial(canvas).gameObject };
 		GameController game = Scene.Add<GameController>(common);
+		game.currentLevel = GameObject.Find("obj_global").GetComponent<GlobalManager>().selectLevel;
 		PlayerController control = Scene.Add<PlayerController>(common);
 		GameObject sounds = SharedDialogs.Sounds(new string[] { "aud_destroy_2", "aud_fell_down", "aud_destructable", "aud_level_fail", "aud_level_win" }, new string[] { "aud_level_theme" });
 		sounds.transform.Find("aud_level_theme").GetComponent<AudioSource>().Play(); // plays on awake
@@ -58,14 +63,7 @@ public static class LevelScene
 		Scene.Text(use, "txt_panel_use", "str_use_caption");
 		Hint(canvas);
 		Stars(canvas);
-		Win(canvas, game);
-		Fail(canvas, game);
-		Character(canvas);
-		SharedDialogs.Pause(canvas);
-		SharedDialogs.Control(canvas);
-		SharedDialogs.Audio(canvas);
-		SharedDialogs.Info(canvas);
-		SharedDialogs.Tutorial(canvas);
+		foreach (GameObject dialog in dialogs) dialog.transform.SetParent(canvas.transform, false); // drawn over the panels
 		SharedDialogs.PauseLock(canvas);
 		SharedDialogs.Top(canvas);
 		SharedDialogs.Cheats(Scene.Ui("obj_canvas_cheats", canvas.transform.parent.gameObject, 1280f, 720f));
@@ -146,7 +144,7 @@ public static class LevelScene
 		stars.timerValue = Scene.Text(on, "txt_stars_timer", "", 0f, -25f);
 	}
 
-	static void Win(GameObject canvas, GameController game)
+	static GameObject Win(GameObject canvas, GameObject common)
 	{
 		GameObject active;
 		DialogWin win = Scene.Dialog<DialogWin>("dlg_win", canvas, out active, true);
@@ -160,18 +158,21 @@ public static class LevelScene
 		win.txtTimeTarget = Scene.Text(win.objInfo, "txt_win_time_target", "", 150f, 0f);
 		Scene.Text(active, "txt_win_reward", "str_win_reward", -50f, -50f);
 		win.txtRewardCount = Scene.Text(active, "txt_win_reward_count", "0", 50f, -50f);
-		win.selectList = Rows(active, "btn_win_", new string[] { "next", "restart", "menu" }, new string[] { "str_win_next", "str_pause_restart", "str_pause_menu" }, game.LoadNextLevel, game.RestartLevel, game.LoadMenu);
+		win.selectList = Rows(active, "btn_win_", new string[] { "next", "restart", "menu" }, new string[] { "str_win_next", "str_pause_restart", "str_pause_menu" },
+			() => common.SendMessage("LoadNextLevel"), () => common.SendMessage("RestartLevel"), () => common.SendMessage("LoadMenu"));
 		win.objRowSelected = Scene.Selected(active);
+		return win.gameObject;
 	}
 
-	static void Fail(GameObject canvas, GameController game)
+	static GameObject Fail(GameObject canvas, GameObject common)
 	{
 		GameObject active;
 		DialogFail fail = Scene.Dialog<DialogFail>("dlg_fail", canvas, out active);
 		Scene.Text(active, "txt_fail_caption", "str_fail_caption", 0f, 160f);
-		fail.selectList = Rows(active, "btn_fail_", new string[] { "continue", "restart", "menu" }, new string[] { "str_fail_continue", "str_pause_restart", "str_pause_menu" }, fail.TryContinue, game.RestartLevel, game.LoadMenu);
+		fail.selectList = Rows(active, "btn_fail_", new string[] { "continue", "restart", "menu" }, new string[] { "str_fail_continue", "str_pause_restart", "str_pause_menu" }, fail.TryContinue, () => common.SendMessage("RestartLevel"), () => common.SendMessage("LoadMenu"));
 		Scene.Text(fail.selectList[0], "txt_fail_respawn_goldkey_count", "", 150f, 0f);
 		fail.objRowSelected = Scene.Selected(active);
+		return fail.gameObject;
 	}
 
 	static List<GameObject> Rows(GameObject parent, string prefix, string[] ids, string[] texts, params UnityEngine.Events.UnityAction[] clicks)
@@ -181,7 +182,7 @@ public static class LevelScene
 		return rows;
 	}
 
-	static void Character(GameObject canvas)
+	static GameObject Character(GameObject canvas)
 	{
 		GameObject active;
 		DialogCharacter character = Scene.Dialog<DialogCharacter>("dlg_character", canvas, out active);
@@ -189,6 +190,7 @@ public static class LevelScene
 		character.txtPhrase = Scene.Text(active, "txt_character_phrase", "", 0f, -100f);
 		character.phraseCount = 3;
 		character.allObjCharacters = new List<GameObject> { Scene.Image(active, "spr_character_1", 200f, 200f).gameObject, Scene.Image(active, "spr_character_2", 200f, 200f).gameObject };
+		return character.gameObject;
 	}
 
 	// What the level shows beside its texts, for the host's printing: the Use indicator, the stars, the hint, the camera.

@@ -287,7 +287,7 @@ public class LevelTests
 		string shown = Play.Do("enter element_25_5");
 		Assert.Contains("dialog dlg_fail opened", shown);
 		Assert.Equal("2", See("txt_fail_respawn_goldkey_count"));
-		shown = Play.Do("press Return", "wait 0.5");
+		shown = Play.Do("click btn_fail_continue", "wait 0.5");
 		Assert.Contains("dialog dlg_fail closed", shown);
 		Assert.Contains("txt_panel_goldkey_count: 3", shown);
 		Assert.StartsWith("parts skull body, position (14.08, -5.12)", See("player"));
@@ -306,7 +306,7 @@ public class LevelTests
 		Assert.Contains("dialog dlg_info opened", shown);
 		Assert.Contains("Not enough gold keys", shown);
 		Assert.True(Play.IsOpen("dlg_fail"));
-		Play.Do("press Return", "wait 0.5", "enter element_3_4", "press Q", "press DownArrow", "press Return", "wait 3");
+		Play.Do("click btn_info_close", "wait 0.5", "enter element_3_4", "press Q", "press DownArrow", "press Return", "wait 3");
 		Assert.Equal("level", SceneManager.GetActiveScene().name);
 		Assert.StartsWith("parts skull,", See("player"));
 		Assert.Contains("element_3_4 Item1", See("things"));
@@ -347,7 +347,7 @@ public class LevelTests
 		Assert.Equal("3", See("txt_win_reward_count"));
 		Assert.Equal("3", Save("player_info", "goldkey_count"));
 		Assert.Equal("3", Save("player_info", "max_level"));
-		Play.Do("wait 2", "press DownArrow", "press Return", "wait 3");
+		Play.Do("wait 2", "click btn_win_restart", "wait 3");
 		Play.Do("enter element_29_4");
 		Assert.Contains("win stars 3", See("level"));
 		Assert.Equal("3", See("txt_win_reward_count"));
@@ -364,6 +364,7 @@ public class LevelTests
 	public void HintsFirstFreeThenForKeys()
 	{
 		Level(2, 3);
+		Assert.Contains("btn_hint is not clickable", Play.Do("click btn_hint")); // the HUD's buttons stay off, as GameController leaves them
 		string shown = Play.Do("press RightControl");
 		Assert.Contains("mark shown: element_hint_0/hint_get_item_1_sing", shown);
 		Assert.Contains("hint arrow", See("level"));

@@ -220,7 +220,7 @@ public class MenuTests
 		shown = Keys("DownArrow", "Return");
 		Assert.Contains("txt_universal_message: Quit the game?", shown);
 		Assert.Contains("txt_universal_right: Quit", shown);
-		Assert.Contains("dialog dlg_universal closed", Keys("Return"));
+		Assert.Contains("dialog dlg_universal closed", Play.Do("click btn_universal_left"));
 		Assert.Contains("dialog dlg_pause closed", Keys("DownArrow", "Return"));
 		Assert.Equal("menu", Scene);
 	}
@@ -232,9 +232,11 @@ public class MenuTests
 		Play.StartLevel(1);
 		string shown = Keys("Return");
 		Assert.Contains("txt_pause_row: Resume\ntxt_pause_row: Restart\ntxt_pause_row: Audio\ntxt_pause_row: Controls\ntxt_pause_row: Menu", shown);
-		Assert.Contains("dialog dlg_audio opened", Keys("DownArrow", "DownArrow", "Return"));
-		Assert.Contains("dialog dlg_control opened", Keys("Escape", "DownArrow", "Return"));
-		shown = Keys("Escape", "UpArrow", "UpArrow", "Return") + Play.Do("wait 3");
+		Assert.Contains("dialog dlg_audio closed", Play.Do("click Audio", "click btn_audio_back"));
+		Assert.Contains("dialog dlg_control opened", Play.Do("click Controls"));
+		Assert.Contains("txt_control_row: Jump (W)", Play.Do("click Keyboard"));
+		Assert.Contains("dialog dlg_pause closed", Keys("Escape", "Escape") + Play.Do("click Resume"));
+		shown = Keys("Escape") + Play.Do("click Restart", "wait 3");
 		Assert.Contains("scene: loading", shown);
 		Assert.Equal("level", Scene);
 		Assert.False(Play.IsOpen("dlg_pause"));
