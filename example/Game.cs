@@ -327,6 +327,10 @@ public static class Game
 		Line(sb, "level", LevelScene.State());
 		Line(sb, "things", LevelScene.Things());
 		Line(sb, "places", LevelScene.Places());
+		Line(sb, "background", LevelScene.Background());
+		Line(sb, "decor", LevelScene.Decor());
+		Line(sb, "collection", Collected());
+		Line(sb, "steam", Steam());
 		DialogCredits credits = Active().Select(obj => obj.GetComponent<DialogCredits>()).FirstOrDefault(c => c != null && c.allRows.gameObject.activeInHierarchy);
 		Line(sb, "credits rolled", credits == null ? null : credits.allRows.anchoredPosition.y.ToString("0", CultureInfo.InvariantCulture));
 		for (; logCount < Engine.Log.Count; logCount++) sb.AppendLine("log: " + Engine.Log[logCount]);
@@ -416,13 +420,35 @@ public static class Game
 		PlayerController controller = GameObject.Find("obj_common").GetComponent<PlayerController>();
 		PlayerController.AllowedData parts = controller.GetAllowed();
 		Vector2 velocity = player.GetComponent<Rigidbody2D>().velocity;
+		Transform head = player.transform.Find("player_center/skull/head");
 		return "parts skull" + (parts.Trunk ? " body" : "") + (parts.Hands ? " hands" : "") + (parts.Foots ? " feet" : "") + (parts.Item != 0 ? " tool" + parts.Item : "")
 			+ ", position " + Vec(player.transform.position) + ", velocity " + Vec(velocity) + ", facing " + (player.transform.localScale.x < 0 ? "left" : "right")
-			+ (player.activeInHierarchy ? string.Empty : ", gone");
+			+ (head == null ? string.Empty : ", head " + head.GetComponent<SpriteRenderer>().sprite.name) + (player.activeInHierarchy ? string.Empty : ", gone");
 	}
 
-	static string Vec(Vector2 v)
+	public static string Vec(Vector2 v)
 	{
 		return "(" + v.x.ToString("0.##", CultureInfo.InvariantCulture) + ", " + v.y.ToString("0.##", CultureInfo.InvariantCulture) + ")";
+	}
+
+	// The stats the Steam stand-in holds.
+	static string Steam()
+	{
+		string stats = string.Join(", ", Steamworks.SteamUserStats.Held.Select(stat => stat.Key + " " + stat.Value));
+		return stats == string.Empty ? "none" : stats;
+	}
+
+	// The parts DialogCollection shows gathered (coloured white) on each item's row.
+	static string Collected()
+	{
+		GameObject items = GameObject.Find("dlg_collection_active/obj_collection_items");
+		if (items == null) return null;
+		List<string> rows = new List<string>();
+		foreach (Transform slot in items.transform)
+		{
+			string parts = string.Join(",", slot.GetComponentsInChildren<Image>().Where(img => img.name.StartsWith("spr_slot_icon_") && img.color.r == 1f).Select(img => img.name.Substring(14)));
+			if (slot.gameObject.activeSelf && parts != string.Empty) rows.Add("item " + (int.Parse(slot.name.Substring(11)) + 1) + " parts " + parts);
+		}
+		return rows.Count == 0 ? "no parts" : string.Join("; ", rows);
 	}
 }

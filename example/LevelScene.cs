@@ -47,6 +47,7 @@ public static class LevelScene
 		game.objCamera = Scene.Obj("obj_camera");
 		game.objCamera.transform.position = new Vector3(0f, 0f, -10f);
 		Scene.Add<Camera>(game.objCamera).orthographicSize = 4f;
+		Scene.Add<CameraCanvas>(canvas).cam = game.objCamera.GetComponent<Camera>();
 		CameraController2 follow = Scene.Add<CameraController2>(game.objCamera);
 		follow.gameController = game;
 		follow.player = game.objPlayer;
@@ -108,7 +109,8 @@ public static class LevelScene
 		GameObject notFit = Scene.At(Scene.Obj("player_check_not_fit_foot", player, "Player", false), 0f, 0.96f);
 		LevelPrefabs.Box(notFit, 0.5f, 0.6f, true);
 		Scene.Add<CheckNotFitFoot>(notFit);
-		Scene.Add<ParticleSystem>("fx_player_train", player);
+		GameObject train = Scene.Add<ParticleSystem>("fx_player_train", player).gameObject;
+		Scene.Add<ParticleSystemRenderer>(train).sharedMaterial = GameObject.Find("obj_global").GetComponent<ChangeSkin>().matFx; // the effect's material
 		body.colliders = colliders;
 		body.checks = checks;
 		return player;
@@ -202,10 +204,31 @@ public static class LevelScene
 		if (GameObject.Find("int_panel_stars_active") != null) state += ", stars " + Enumerable.Range(1, 3).Count(i => GameObject.Find("spr_stars_star_" + i) != null);
 		GameObject hint = GameObject.Find("btn_hint");
 		if (hint != null) state += hint.GetComponent<Button>().interactable ? ", hint button" : ", hint button off";
-		if (GameObject.Find("spr_hint_arrow") != null) state += ", hint arrow";
+		GameObject arrow = GameObject.Find("spr_hint_arrow");
+		if (arrow != null) state += ", hint arrow angle " + ((Mathf.Atan2(arrow.transform.rotation.z, arrow.transform.rotation.w) * 360f / Mathf.PI + 360f) % 360f).ToString("0", CultureInfo.InvariantCulture);
+		GameObject train = GameObject.Find("fx_player_train");
+		if (train != null) state += ", trail " + train.GetComponent<ParticleSystemRenderer>().sharedMaterial.mainTexture.name;
 		if (GameObject.Find("dlg_win_active") != null) state += ", win stars " + Enumerable.Range(1, 3).Count(i => GameObject.Find("spr_win_star_" + i + "_fill").GetComponent<Image>().color.r == 1f);
 		Vector3 cam = GameObject.Find("obj_camera").transform.position;
 		return state + ", camera (" + cam.x.ToString("0.##", CultureInfo.InvariantCulture) + ", " + cam.y.ToString("0.##", CultureInfo.InvariantCulture) + ")";
+	}
+
+	// The parallax plane's position, its stars and moon (BackgroundGenerate).
+	public static string Background()
+	{
+		GameObject back = GameObject.Find("obj_background");
+		if (back == null) return null;
+		List<string> names = back.GetComponentsInChildren<Transform>().Select(tr => tr.name).ToList();
+		return "plane " + Game.Vec(back.transform.position) + ", stars " + names.Count(name => name.StartsWith("sky_star")) + (names.Any(name => name.StartsWith("moon_")) ? ", moon" : ", no moon");
+	}
+
+	// The ground decor placed: covers (GroundCoverManager), torches and fossils (GroundExtraManager, by the sprite it chose).
+	public static string Decor()
+	{
+		GameObject field = GameObject.Find("obj_field_game");
+		if (field == null) return null;
+		List<string> extras = field.GetComponentsInChildren<GroundExtraManager>().Select(extra => extra.GetComponent<SpriteRenderer>().sprite.name).ToList();
+		return "covers " + field.GetComponentsInChildren<GroundCoverManager>().Length + ", torches " + extras.Count(name => name.StartsWith("torch_")) + ", fossils " + extras.Count(name => name.StartsWith("fossil_"));
 	}
 
 	// The things lying in the level that can be taken or broken.
@@ -233,7 +256,9 @@ public static class LevelScene
 			if (!tags.Any(tag.StartsWith)) continue;
 			Transform element = col.transform;
 			while (!element.name.StartsWith("element")) element = element.parent;
-			if (!found.Contains(element.name + " " + tag)) found.Add(element.name + " " + tag);
+			string entry = element.name + " " + tag;
+			if (tag.StartsWith("Item")) entry += " " + element.GetComponentsInChildren<SpriteRenderer>().Take(2).Last().sprite.name; // the sprite its first part wears (or its own)
+			if (!found.Contains(entry)) found.Add(entry);
 		}
 		return string.Join(", ", found);
 	}
@@ -298,5 +323,24 @@ public class PlayerBody : MonoBehaviour
 	{
 		BoxCollider2D box = col as BoxCollider2D;
 		return col.transform.position.y + (box != null ? box.offset.y + box.size.y / 2f : ((PolygonCollider2D)col).points.Max(p => p.y));
+	}
+}
+
+// Unity's camera canvas (Screen Space - Camera): in front of the camera at its plane distance, following it, its height as much of the world as the camera sees.
+public class CameraCanvas : MonoBehaviour
+{
+	public Camera cam;
+	public float planeDistance = 10f;
+
+	void Awake()
+	{
+		LateUpdate();
+	}
+
+	void LateUpdate()
+	{
+		float scale = 2f * cam.orthographicSize / GetComponent<RectTransform>().sizeDelta.y;
+		transform.localScale = new Vector3(scale, scale, scale);
+		transform.position = cam.transform.position + new Vector3(0f, 0f, planeDistance);
 	}
 }

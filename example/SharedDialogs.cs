@@ -15,17 +15,11 @@ public static class SharedDialogs
 		skin.skinsCount = 32;
 		skin.fxCount = 8;
 		skin.allReviewIcons = Scene.Sprites("spr_skin_review_", skin.skinsCount);
-		skin.allSprDefault = Scene.Sprites("spr_skin_default_", 13);
-		skin.allSprDeadPool = skin.allSprAvatar = skin.allSprBomberman = skin.allSprCaptainAmerica = skin.allSprDrManhattan =
-			skin.allSprFlash = skin.allSprGordonFreeman = skin.allSprGreenlantern = skin.allSprIronman = skin.allSprMarty =
-			skin.allSprMegaman = skin.allSprMetroid = skin.allSprNaruto = skin.allSprPredator = skin.allSprRafael =
-			skin.allSprReptile = skin.allSprRobocop = skin.allSprRocky = skin.allSprRuy = skin.allSprSailormoon =
-			skin.allSprScorpion = skin.allSprSpok = skin.allSprStormtrooper = skin.allSprSubzero = skin.allSprTerminator =
-			skin.allSprTommyVersetti = skin.allSprTracer = skin.allSprWalterWhite = skin.allSprWitcher = skin.allSprSuit =
-			skin.allSprPapyrus = Scene.Sprites("spr_skin_", 13);
+		foreach (System.Reflection.FieldInfo field in typeof(ChangeSkin).GetFields()) // each skin's own sprites, named after its field
+			if (field.Name.StartsWith("allSpr")) field.SetValue(skin, Scene.Sprites(field.Name + "_", 13));
 		skin.matFx = new Material(Shader.Find("Sprites/Default"));
 		skin.allTexturesFx = new System.Collections.Generic.List<Texture>();
-		for (int i = 0; i < skin.fxCount; i++) skin.allTexturesFx.Add(new Texture2D(1, 1));
+		for (int i = 0; i < skin.fxCount; i++) skin.allTexturesFx.Add(new Texture2D(1, 1) { name = "allTexturesFx_" + i });
 		ModelCollection collection = Scene.Add<ModelCollection>("model_collection");
 		collection.allItemIcon = Scene.Sprites("spr_collection_part_", 75);
 		collection.allCraftedIcon = Scene.Sprites("spr_collection_item_", 15);

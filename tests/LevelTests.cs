@@ -57,7 +57,7 @@ public class LevelTests
 		Assert.Contains("txt_second_banner: LeftArrow / RightArrow", shown);
 		Assert.Contains("txt_second_banner: W", shown);
 		Assert.Contains("txt_second_banner: Q", shown);
-		Assert.Equal("element_5_3 Item1, element_7_3 Item2, element_9_3 Item3, element_11_3 Item4, element_13_2 Destructible, element_13_3 Destructible, element_16_3 Almanac, element_18_3 Collection, element_17_3 Goldkey", See("things"));
+		Assert.Equal("element_5_3 Item1 allSprDefault_7, element_7_3 Item2 allSprDefault_4, element_9_3 Item3 allSprDefault_2, element_11_3 Item4 item_4, element_13_2 Destructible, element_13_3 Destructible, element_16_3 Almanac, element_18_3 Collection, element_17_3 Goldkey", See("things"));
 		Assert.Equal("element_3_4 Die, element_19_3 EndLevel", See("places"));
 		Assert.StartsWith("parts skull, position (1.28, -3.84)", See("player"));
 		Assert.Null(GameObject.Find("obj_blackout"));
@@ -77,13 +77,13 @@ public class LevelTests
 		Assert.True(Shown("element_1_4/element_1_4_down"));
 		Assert.False(Shown("element_13_2/element_13_2_down"));
 		Assert.True(Shown("element_13_2/element_13_2_up"));
-		Assert.Equal("spr_skin_default_7", Sprite("element_5_3/body_1"));
-		Assert.Equal("spr_skin_default_0", Sprite("element_7_3/hand_2"));
-		Assert.Equal("spr_skin_default_8", GameObject.Find("player/player_center/skull/head").GetComponent<SpriteRenderer>().sprite.name);
+		Assert.Equal("allSprDefault_7", Sprite("element_5_3/body_1"));
+		Assert.Equal("allSprDefault_0", Sprite("element_7_3/hand_2"));
+		Assert.Equal("allSprDefault_8", GameObject.Find("player/player_center/skull/head").GetComponent<SpriteRenderer>().sprite.name);
 		Assert.True(Shown("element_0_3") && Shown("element_20_3") && Shown("element_15_3") && Shown("element_second_plan_8_1"));
 		Assert.Equal("GroundCollider", GameObject.Find("ground_line_0_4").tag);
 		Assert.Equal(26.24f, GameObject.Find("obj_border_right").transform.position.x, 2);
-		Assert.Equal("use dim, camera (6.47, -1.76)", See("level")); // no hint button, no stars on level 1
+		Assert.Equal("use dim, trail allTexturesFx_0, camera (6.47, -1.76)", See("level")); // no hint button, no stars on level 1
 
 		Level(2);
 		Assert.Contains("element_28_3 Goldkey, element_27_4 Goldkey", See("things"));
@@ -185,7 +185,7 @@ public class LevelTests
 		string shown = Play.Do("enter element_19_4");
 		Assert.Contains("sound: aud_fell_down", shown);
 		Assert.StartsWith("parts skull,", See("player"));
-		Assert.Contains("element_32_6_1 Item1, element_32_6_2 Item2", See("things"));
+		Assert.Contains("element_32_6_1 Item1 allSprDefault_7, element_32_6_2 Item2 allSprDefault_4", See("things"));
 		Assert.Contains("dialog dlg_fail opened", Play.Do("enter element_25_5"));
 		Assert.Null(GameObject.Find("player_center"));
 	}
@@ -260,7 +260,7 @@ public class LevelTests
 		Assert.Contains("txt_character_phrase: Gold keys open new worlds.", Play.Do("press Return", "wait 0.5"));
 		Assert.Contains("txt_character_phrase: Collect every part of your body to get further.", Play.Do("press Return", "wait 0.5"));
 		Assert.Contains("dialog dlg_character closed", Play.Do("press Return", "wait 0.5"));
-		Assert.Equal("element_5_3 Item1, element_7_3 Item2, element_9_3 Item3, element_11_3 Item4, element_13_2 Destructible, element_13_3 Destructible", See("things"));
+		Assert.Equal("element_5_3 Item1 allSprDefault_7, element_7_3 Item2 allSprDefault_4, element_9_3 Item3 allSprDefault_2, element_11_3 Item4 item_4, element_13_2 Destructible, element_13_3 Destructible", See("things"));
 	}
 
 	// Job 17: the collection part and the almanac stay gone on a replay and after a restart of the program; the key is back.
@@ -271,7 +271,7 @@ public class LevelTests
 		Play.Do("enter element_18_3", "enter element_16_3", "press Return", "wait 0.5", "press Return", "wait 0.5", "press Return", "wait 0.5");
 		Assert.Equal(new[] { "element_18_3", "element_16_3" }, Play.Save.GetListFromSave("level1", "removed_element"));
 		Play.Do("press Escape", "press DownArrow", "press Return", "wait 3");
-		Assert.Equal("element_5_3 Item1, element_7_3 Item2, element_9_3 Item3, element_11_3 Item4, element_13_2 Destructible, element_13_3 Destructible, element_17_3 Goldkey", See("things"));
+		Assert.Equal("element_5_3 Item1 allSprDefault_7, element_7_3 Item2 allSprDefault_4, element_9_3 Item3 allSprDefault_2, element_11_3 Item4 item_4, element_13_2 Destructible, element_13_3 Destructible, element_17_3 Goldkey", See("things"));
 		Play.Restart();
 		Play.StartLevel(1);
 		Assert.DoesNotContain("Collection", See("things"));
@@ -367,13 +367,10 @@ public class LevelTests
 		Assert.Contains("btn_hint is not clickable", Play.Do("click btn_hint")); // the HUD's buttons stay off, as GameController leaves them
 		string shown = Play.Do("press RightControl");
 		Assert.Contains("mark shown: element_hint_0/hint_get_item_1_sing", shown);
-		Assert.Contains("hint arrow", See("level"));
 		Assert.Equal("3", Save("player_info", "goldkey_count"));
-		Transform arrow = GameObject.Find("spr_hint_arrow").transform;
-		Vector3 to = GameObject.Find("element_hint_0").transform.position - arrow.position;
-		double pointed = 2 * System.Math.Atan2(arrow.rotation.z, arrow.rotation.w), wanted = System.Math.Atan2(to.y, to.x);
-		Assert.Equal(System.Math.Cos(wanted), System.Math.Cos(pointed), 2);
-		Assert.Equal(System.Math.Sin(wanted), System.Math.Sin(pointed), 2);
+		Vector3 to = GameObject.Find("element_hint_0").transform.position - GameObject.Find("spr_hint_arrow").transform.position;
+		double pointed = double.Parse(Regex.Match(See("level"), @"hint arrow angle (\d+)").Groups[1].Value) * System.Math.PI / 180;
+		Assert.True(System.Math.Abs(System.Math.IEEERemainder(pointed - System.Math.Atan2(to.y, to.x), 2 * System.Math.PI)) < 0.01);
 		shown = Play.Do("enter element_3_4", "press Q");
 		Assert.Contains("mark hidden: element_hint_0/hint_get_item_1_sing", shown);
 		Assert.Contains("txt_panel_price: 3", shown);
@@ -433,8 +430,8 @@ public class LevelTests
 		Assert.Equal(6.47f, cam.x, 2); // held inside the level while the player starts at 1.28
 		Assert.Equal(-3.04f, cam.y, 2);
 		Transform back = GameObject.Find("obj_background").transform;
-		Assert.Equal(81, back.childCount);
-		Assert.Single(Enumerable.Range(0, back.childCount), i => back.GetChild(i).name.StartsWith("moon_"));
+		Assert.Equal("plane (5.18, -2.43), stars 80, moon", See("background"));
+		Assert.Matches(@"^covers [1-9]\d*, torches 4, fossils 0$", See("decor"));
 		Play.Do("hold RightArrow", "wait 4");
 		cam = GameObject.Find("obj_camera").transform.position;
 		Assert.True(cam.x > 7f);

@@ -388,8 +388,7 @@ public class MenuTests
 		int wins;
 		Assert.True(SteamUserStats.GetStat("m_nWinLevels", out wins) && wins == 1);
 		Play.Do("click btn_cheats");
-		Play.Do("click btn_cheat_steam_reset");
-		Assert.False(SteamUserStats.GetStat("m_nWinLevels", out wins));
+		Assert.Contains("steam: none", Play.Do("click btn_cheat_steam_reset"));
 
 		Reach(46);
 		Play.Do("click btn_cheats");

@@ -114,11 +114,11 @@ public class ModelTests
 		Assert.Equal("Owned", Play.Text("skin_slot_1/txt_slot_price"));
 		Assert.True(Shown("skin_slot_1/spr_slot_current"));
 		Play.Do("press Escape", "wait 1");
-		Play.StartLevel(1);
-		Assert.Equal("spr_skin_8", SpriteName("player/player_center/skull/head"));
-		Assert.Equal("spr_skin_7", SpriteName("element_5_3/body_1"));
+		string shown = Play.StartLevel(1);
+		Assert.Contains("head allSprAvatar_8", shown);
+		Assert.Contains("element_5_3 Item1 allSprAvatar_7,", shown);
 		Play.Do("enter element_5_3", "press Q");
-		Assert.Equal("spr_skin_7", SpriteName("player/player_center/spine/ribs/bodys/body_1"));
+		Assert.Equal("allSprAvatar_7", SpriteName("player/player_center/spine/ribs/bodys/body_1"));
 	}
 
 	// Job 7 rules: too few keys: DialogInfo, nothing paid or owned, the skins dialog answers again after it; effects bought alike; an owned one chosen free; the choice kept.
@@ -147,6 +147,8 @@ public class ModelTests
 		Assert.True(Shown("fx_slot_0/spr_slot_current"));
 		Assert.Equal("Owned", Play.Text("fx_slot_1/txt_slot_price"));
 		Assert.Equal(4, Keys());
+		Play.Do("press DownArrow", "press RightArrow", "press Return", "press Escape", "wait 1");
+		Assert.Contains("trail allTexturesFx_1", Play.StartLevel(1));
 	}
 
 	// Job 8: the part found in level 1 completes an item: the marker shows, it is crafted for its gold keys.
@@ -161,7 +163,9 @@ public class ModelTests
 		Play.StartLevel(1);
 		Play.Do("enter element_18_3", "enter element_19_3", "wait 2", "press Return", "wait 4");
 		Assert.True(Shown("spr_panel_collection_sing"));
-		Assert.Contains("dialog dlg_collection opened", Play.Do("click btn_panel_collection"));
+		string shown = Play.Do("click btn_panel_collection");
+		Assert.Contains("dialog dlg_collection opened", shown);
+		Assert.Contains("collection: item 1 parts 1,2,3,4,5", shown);
 		Play.Do("press DownArrow", "press Return");
 		Assert.Equal("1/15", Play.Text("txt_collection_counter"));
 		Assert.Equal(0, Keys());
@@ -257,11 +261,8 @@ public class ModelTests
 	{
 		Play.NewGame();
 		Play.StartLevel(1);
-		Play.Do("enter element_17_3");
-		Assert.Equal(1, Stat("m_nFoundKey"));
-		Assert.Equal(0, Stat("m_nWinLevels"));
-		Play.Do("enter element_19_3");
-		Assert.Equal(1, Stat("m_nWinLevels"));
+		Assert.Contains("steam: m_nWinLevels 0, m_nFoundKey 1,", Play.Do("enter element_17_3"));
+		Assert.Contains("steam: m_nWinLevels 1, m_nFoundKey 1,", Play.Do("enter element_19_3"));
 	}
 
 	// Job 25 rules: the first scatter, lava death and swamp are flags; a level won again counts once; 3-star wins are counted and stay after the menu;

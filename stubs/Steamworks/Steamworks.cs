@@ -64,6 +64,12 @@ namespace Steamworks
 			return stored.TryGetValue(pchName, out pData);
 		}
 
+		// Not Steam's: the stats "Steam" holds, in the order they came, for the host to show.
+		public static IEnumerable<KeyValuePair<string, int>> Held
+		{
+			get { return stored; }
+		}
+
 		public static bool ResetAllStats(bool bAchievementsToo)
 		{
 			current.Clear();

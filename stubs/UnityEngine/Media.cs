@@ -35,6 +35,7 @@ namespace UnityEngine
 	public sealed class Camera : Behaviour { public float orthographicSize = 5f; }
 
 	public sealed class ParticleSystem : Component { }
+	public sealed class ParticleSystemRenderer : Component { public Material sharedMaterial; }
 
 	public sealed class AudioSource : Behaviour
 	{
