@@ -16,7 +16,12 @@ public static class LevelScene
 		BlackoutManager blackout = SharedDialogs.Blackout(canvas);
 		SharedDialogs.Models(); // before obj_common: the models get their data in Start, and GameController.Start reads ModelLogic
 		GameObject common = SharedDialogs.Common();
+		// The dialogs start before GameController, as Unity's scene leaves them: their Start hides their content, so GameController.Start
+		// switches off only the level's own buttons still shown. DialogWin and DialogFail read the level from its field (its Start sets it again).
+		GameObject[] dialogs = { Win(canvas, common), Fail(canvas, common), Character(canvas), SharedDialogs.Pause(canvas).gameObject,
+			SharedDialogs.Control(canvas).gameObject, SharedDialogs.Audio(canvas).gameObject, SharedDialogs.Info(canvas).gameObject, SharedDialogs.Tutorial(canvas).gameObject };
 		GameController game = Scene.Add<GameController>(common);
+		game.currentLevel = GameObject.Find("obj_global").GetComponent<GlobalManager>().selectLevel;
 		PlayerController control = Scene.Add<PlayerController>(common);
 		GameObject sounds = SharedDialogs.Sounds(new string[] { "aud_destroy_2", "aud_fell_down", "aud_destructable", "aud_level_fail", "aud_level_win" }, new string[] { "aud_level_theme" });
 		sounds.transform.Find("aud_level_theme").GetComponent<AudioSource>().Play(); // plays on awake
@@ -42,6 +47,7 @@ public static class LevelScene
 		game.objCamera = Scene.Obj("obj_camera");
 		game.objCamera.transform.position = new Vector3(0f, 0f, -10f);
 		Scene.Add<Camera>(game.objCamera).orthographicSize = 4f;
+		Scene.Add<CameraCanvas>(canvas).cam = game.objCamera.GetComponent<Camera>();
 		CameraController2 follow = Scene.Add<CameraController2>(game.objCamera);
 		follow.gameController = game;
 		follow.player = game.objPlayer;
@@ -58,14 +64,7 @@ public static class LevelScene
 		Scene.Text(use, "txt_panel_use", "str_use_caption");
 		Hint(canvas);
 		Stars(canvas);
-		Win(canvas, game);
-		Fail(canvas, game);
-		Character(canvas);
-		SharedDialogs.Pause(canvas);
-		SharedDialogs.Control(canvas);
-		SharedDialogs.Audio(canvas);
-		SharedDialogs.Info(canvas);
-		SharedDialogs.Tutorial(canvas);
+		foreach (GameObject dialog in dialogs) dialog.transform.SetParent(canvas.transform, false); // drawn over the panels
 		SharedDialogs.PauseLock(canvas);
 		SharedDialogs.Top(canvas);
 		SharedDialogs.Cheats(Scene.Ui("obj_canvas_cheats", canvas.transform.parent.gameObject, 1280f, 720f));
@@ -110,7 +109,8 @@ public static class LevelScene
 		GameObject notFit = Scene.At(Scene.Obj("player_check_not_fit_foot", player, "Player", false), 0f, 0.96f);
 		LevelPrefabs.Box(notFit, 0.5f, 0.6f, true);
 		Scene.Add<CheckNotFitFoot>(notFit);
-		Scene.Add<ParticleSystem>("fx_player_train", player);
+		GameObject train = Scene.Add<ParticleSystem>("fx_player_train", player).gameObject;
+		Scene.Add<ParticleSystemRenderer>(train).sharedMaterial = GameObject.Find("obj_global").GetComponent<ChangeSkin>().matFx; // the effect's material
 		body.colliders = colliders;
 		body.checks = checks;
 		return player;
@@ -146,7 +146,7 @@ public static class LevelScene
 		stars.timerValue = Scene.Text(on, "txt_stars_timer", "", 0f, -25f);
 	}
 
-	static void Win(GameObject canvas, GameController game)
+	static GameObject Win(GameObject canvas, GameObject common)
 	{
 		GameObject active;
 		DialogWin win = Scene.Dialog<DialogWin>("dlg_win", canvas, out active, true);
@@ -160,18 +160,21 @@ public static class LevelScene
 		win.txtTimeTarget = Scene.Text(win.objInfo, "txt_win_time_target", "", 150f, 0f);
 		Scene.Text(active, "txt_win_reward", "str_win_reward", -50f, -50f);
 		win.txtRewardCount = Scene.Text(active, "txt_win_reward_count", "0", 50f, -50f);
-		win.selectList = Rows(active, "btn_win_", new string[] { "next", "restart", "menu" }, new string[] { "str_win_next", "str_pause_restart", "str_pause_menu" }, game.LoadNextLevel, game.RestartLevel, game.LoadMenu);
+		win.selectList = Rows(active, "btn_win_", new string[] { "next", "restart", "menu" }, new string[] { "str_win_next", "str_pause_restart", "str_pause_menu" },
+			() => common.SendMessage("LoadNextLevel"), () => common.SendMessage("RestartLevel"), () => common.SendMessage("LoadMenu"));
 		win.objRowSelected = Scene.Selected(active);
+		return win.gameObject;
 	}
 
-	static void Fail(GameObject canvas, GameController game)
+	static GameObject Fail(GameObject canvas, GameObject common)
 	{
 		GameObject active;
 		DialogFail fail = Scene.Dialog<DialogFail>("dlg_fail", canvas, out active);
 		Scene.Text(active, "txt_fail_caption", "str_fail_caption", 0f, 160f);
-		fail.selectList = Rows(active, "btn_fail_", new string[] { "continue", "restart", "menu" }, new string[] { "str_fail_continue", "str_pause_restart", "str_pause_menu" }, fail.TryContinue, game.RestartLevel, game.LoadMenu);
+		fail.selectList = Rows(active, "btn_fail_", new string[] { "continue", "restart", "menu" }, new string[] { "str_fail_continue", "str_pause_restart", "str_pause_menu" }, fail.TryContinue, () => common.SendMessage("RestartLevel"), () => common.SendMessage("LoadMenu"));
 		Scene.Text(fail.selectList[0], "txt_fail_respawn_goldkey_count", "", 150f, 0f);
 		fail.objRowSelected = Scene.Selected(active);
+		return fail.gameObject;
 	}
 
 	static List<GameObject> Rows(GameObject parent, string prefix, string[] ids, string[] texts, params UnityEngine.Events.UnityAction[] clicks)
@@ -181,7 +184,7 @@ public static class LevelScene
 		return rows;
 	}
 
-	static void Character(GameObject canvas)
+	static GameObject Character(GameObject canvas)
 	{
 		GameObject active;
 		DialogCharacter character = Scene.Dialog<DialogCharacter>("dlg_character", canvas, out active);
@@ -189,6 +192,7 @@ public static class LevelScene
 		character.txtPhrase = Scene.Text(active, "txt_character_phrase", "", 0f, -100f);
 		character.phraseCount = 3;
 		character.allObjCharacters = new List<GameObject> { Scene.Image(active, "spr_character_1", 200f, 200f).gameObject, Scene.Image(active, "spr_character_2", 200f, 200f).gameObject };
+		return character.gameObject;
 	}
 
 	// What the level shows beside its texts, for the host's printing: the Use indicator, the stars, the hint, the camera.
@@ -200,10 +204,31 @@ public static class LevelScene
 		if (GameObject.Find("int_panel_stars_active") != null) state += ", stars " + Enumerable.Range(1, 3).Count(i => GameObject.Find("spr_stars_star_" + i) != null);
 		GameObject hint = GameObject.Find("btn_hint");
 		if (hint != null) state += hint.GetComponent<Button>().interactable ? ", hint button" : ", hint button off";
-		if (GameObject.Find("spr_hint_arrow") != null) state += ", hint arrow";
+		GameObject arrow = GameObject.Find("spr_hint_arrow");
+		if (arrow != null) state += ", hint arrow angle " + ((Mathf.Atan2(arrow.transform.rotation.z, arrow.transform.rotation.w) * 360f / Mathf.PI + 360f) % 360f).ToString("0", CultureInfo.InvariantCulture);
+		GameObject train = GameObject.Find("fx_player_train");
+		if (train != null) state += ", trail " + train.GetComponent<ParticleSystemRenderer>().sharedMaterial.mainTexture.name;
 		if (GameObject.Find("dlg_win_active") != null) state += ", win stars " + Enumerable.Range(1, 3).Count(i => GameObject.Find("spr_win_star_" + i + "_fill").GetComponent<Image>().color.r == 1f);
 		Vector3 cam = GameObject.Find("obj_camera").transform.position;
 		return state + ", camera (" + cam.x.ToString("0.##", CultureInfo.InvariantCulture) + ", " + cam.y.ToString("0.##", CultureInfo.InvariantCulture) + ")";
+	}
+
+	// The parallax plane's position, its stars and moon (BackgroundGenerate).
+	public static string Background()
+	{
+		GameObject back = GameObject.Find("obj_background");
+		if (back == null) return null;
+		List<string> names = back.GetComponentsInChildren<Transform>().Select(tr => tr.name).ToList();
+		return "plane " + Game.Vec(back.transform.position) + ", stars " + names.Count(name => name.StartsWith("sky_star")) + (names.Any(name => name.StartsWith("moon_")) ? ", moon" : ", no moon");
+	}
+
+	// The ground decor placed: covers (GroundCoverManager), torches and fossils (GroundExtraManager, by the sprite it chose).
+	public static string Decor()
+	{
+		GameObject field = GameObject.Find("obj_field_game");
+		if (field == null) return null;
+		List<string> extras = field.GetComponentsInChildren<GroundExtraManager>().Select(extra => extra.GetComponent<SpriteRenderer>().sprite.name).ToList();
+		return "covers " + field.GetComponentsInChildren<GroundCoverManager>().Length + ", torches " + extras.Count(name => name.StartsWith("torch_")) + ", fossils " + extras.Count(name => name.StartsWith("fossil_"));
 	}
 
 	// The things lying in the level that can be taken or broken.
@@ -231,7 +256,9 @@ public static class LevelScene
 			if (!tags.Any(tag.StartsWith)) continue;
 			Transform element = col.transform;
 			while (!element.name.StartsWith("element")) element = element.parent;
-			if (!found.Contains(element.name + " " + tag)) found.Add(element.name + " " + tag);
+			string entry = element.name + " " + tag;
+			if (tag.StartsWith("Item")) entry += " " + element.GetComponentsInChildren<SpriteRenderer>().Take(2).Last().sprite.name; // the sprite its first part wears (or its own)
+			if (!found.Contains(entry)) found.Add(entry);
 		}
 		return string.Join(", ", found);
 	}
@@ -257,9 +284,9 @@ public class PlayerBody : MonoBehaviour
 		BoxCollider2D shape = colliders.GetComponentInChildren<BoxCollider2D>();
 		if (shape != null)
 		{
-			Vector2 center = (Vector2)pos + shape.offset + new Vector2(v.x * dt, 0f);
+			Vector2 center = (Vector2)pos + shape.offset, step = new Vector2(v.x * dt, 0f);
 			Vector2 half = shape.size / 2f - new Vector2(0f, 0.05f);
-			if (!Solid(center - half, center + half).Any()) pos.x += v.x * dt;
+			if (!Solid(center + step - half, center + step + half).Any() || Depth(center + step - half, center + step + half) < Depth(center - half, center + half)) pos.x += v.x * dt;
 		}
 		pos.y += v.y * dt;
 		CheckGround check = checks.GetComponentInChildren<CheckGround>();
@@ -280,9 +307,40 @@ public class PlayerBody : MonoBehaviour
 		return Physics2D.OverlapAreaAll(a, b).Where(c => !c.isTrigger && c.tag != "Player" && c.GetComponent<Rigidbody2D>() == null);
 	}
 
+	// How far the box reaches sideways into the solids it overlaps: a move that leaves or lessens the overlap is allowed.
+	static float Depth(Vector2 a, Vector2 b)
+	{
+		return Solid(a, b).Sum(col => Mathf.Min(b.x, Side(col, 1f)) - Mathf.Max(a.x, Side(col, -1f)));
+	}
+
+	static float Side(Collider2D col, float sign)
+	{
+		BoxCollider2D box = col as BoxCollider2D;
+		return col.transform.position.x + (box != null ? box.offset.x + sign * box.size.x / 2f : ((PolygonCollider2D)col).points.Max(p => sign * p.x) * sign);
+	}
+
 	static float Top(Collider2D col)
 	{
 		BoxCollider2D box = col as BoxCollider2D;
 		return col.transform.position.y + (box != null ? box.offset.y + box.size.y / 2f : ((PolygonCollider2D)col).points.Max(p => p.y));
+	}
+}
+
+// Unity's camera canvas (Screen Space - Camera): in front of the camera at its plane distance, following it, its height as much of the world as the camera sees.
+public class CameraCanvas : MonoBehaviour
+{
+	public Camera cam;
+	public float planeDistance = 10f;
+
+	void Awake()
+	{
+		LateUpdate();
+	}
+
+	void LateUpdate()
+	{
+		float scale = 2f * cam.orthographicSize / GetComponent<RectTransform>().sizeDelta.y;
+		transform.localScale = new Vector3(scale, scale, scale);
+		transform.position = cam.transform.position + new Vector3(0f, 0f, planeDistance);
 	}
 }
