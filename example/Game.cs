@@ -175,7 +175,7 @@ public static class Game
 		return false;
 	}
 
-	// A mouse click on a button found by its object's name, or by the text it shows.
+	// A mouse click on a button found by its object's name, or by the text it shows: its listeners run in a frame, then one more frame passes (as for a key's press).
 	static string Click(string name)
 	{
 		List<Button> buttons = Active().Select(obj => obj.GetComponent<Button>()).Where(btn => btn != null).ToList();
@@ -188,8 +188,8 @@ public static class Game
 			&& (obj.name == "Lock" || obj.name == "spr_pause_lock" || obj.name.StartsWith("dlg_") && obj.name.EndsWith("_active")));
 		if (cover != null) return name + " is covered by " + cover.name;
 		if (!button.interactable || !button.enabled) return name + " is not clickable";
-		button.onClick.Invoke();
-		Engine.MouseUp();
+		Engine.MouseUp(button.onClick.Invoke);
+		Frame();
 		Frame();
 		return null;
 	}
@@ -199,8 +199,8 @@ public static class Game
 		GameObject obj = FindObj(name);
 		Scrollbar bar = obj == null ? null : obj.GetComponent<Scrollbar>();
 		if (bar == null || !obj.activeInHierarchy) return "no scrollbar " + name;
-		bar.value = value;
-		Engine.MouseUp();
+		Engine.MouseUp(() => bar.value = value);
+		Frame();
 		Frame();
 		return null;
 	}
@@ -375,8 +375,10 @@ public static class Game
 			int count = obj.GetComponentsInChildren<Image>().Count(img => img.gameObject.name.Contains("_star_") && img.sprite != null && img.sprite.name == "spr_star_active");
 			if (count > 0) stars.Add(number + ":" + count);
 		}
+		List<int> keys = Active().Where(obj => obj.name.StartsWith("btn_lvl_key_")).Select(obj => int.Parse(obj.name.Substring(12))).ToList();
 		string locks = string.Join(" ", Active().Where(obj => obj.name.StartsWith("scr_") && obj.name.EndsWith("_lock")).Select(obj => obj.name.Split('_')[1]));
-		return buttons.Count + " buttons, open " + Ranges(open) + (stars.Count > 0 ? ", stars " + string.Join(" ", stars) : string.Empty) + (locks != string.Empty ? ", locked worlds " + locks : string.Empty);
+		return buttons.Count + " buttons, open " + Ranges(open) + (stars.Count > 0 ? ", stars " + string.Join(" ", stars) : string.Empty)
+			+ (keys.Count > 0 ? ", keys " + Ranges(keys) : string.Empty) + (locks != string.Empty ? ", locked worlds " + locks : string.Empty);
 	}
 
 	static string Ranges(List<int> numbers)

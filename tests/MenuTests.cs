@@ -120,9 +120,13 @@ public class MenuTests
 	public void ClickedProfileRowIsTheOneChosenOrDeleted()
 	{
 		Reach(20);
-		Assert.Contains("current profile: 2 (empty)", Play.Do("click btn_pause", "click Profile", "click 2 (empty)", "click Select", "wait 0.5"));
+		string shown = Play.Do("click btn_pause", "click Profile", "click 2 (empty)", "click Select", "wait 0.5");
+		Assert.Contains("current profile: 2 (empty)", shown);
+		Assert.Contains("levels: 60 buttons, open 1, keys 1-60, locked worlds 2 3 4", shown);
+		Play.Do("press Escape", "press Escape", "wait 0.5");
+		Assert.Contains("scene: level", Play.StartLevel(1));
 		Assert.Contains("current profile: 2 (empty)", Play.Restart() + Play.Do("click btn_pause", "click Profile"));
-		string shown = Play.Do("click 1 (Level 20)", "click Delete", "click btn_universal_right", "wait 0.5");
+		shown = Play.Do("click 1 (Level 20)", "click Delete", "click btn_universal_right", "wait 0.5");
 		Assert.Contains("txt_profile_row: 1 (empty)", shown);
 	}
 
@@ -148,7 +152,7 @@ public class MenuTests
 		Assert.Contains("levels: 60 buttons, open 1,", shown);
 		Assert.Contains("side panels: none", shown);
 		Assert.Contains("txt_panel_goldkey_count: 0", shown);
-		Assert.Contains("levels: 60 buttons, open 1, locked worlds 2 3 4", Play.Restart());
+		Assert.Contains("levels: 60 buttons, open 1, keys 1-60, locked worlds 2 3 4", Play.Restart());
 	}
 
 	// Job 4: the locked world's price is paid in gold keys and the world opens with its animation.
@@ -165,7 +169,7 @@ public class MenuTests
 		Assert.Contains("sound: aud_revert", shown);
 		Assert.Contains("fx_unlock_world", shown);
 		Assert.Contains("txt_panel_goldkey_count: 2", shown);
-		Assert.Contains("levels: 60 buttons, open 1-16, stars 1:3 2:3 3:3 4:3 5:3 6:3 7:3, locked worlds 3 4", shown);
+		Assert.Contains("levels: 60 buttons, open 1-16, stars 1:3 2:3 3:3 4:3 5:3 6:3 7:3, keys 1-60, locked worlds 3 4", shown);
 		Assert.Contains("locked worlds 3 4", Play.Restart());
 		Assert.Equal("2", Saved("player_info", "goldkey_count"));
 	}
@@ -406,7 +410,7 @@ public class MenuTests
 		Assert.Contains("btn_cheat_goldkey: +10 keys", Play.Do("click btn_cheats"));
 		Assert.Contains("txt_panel_goldkey_count: 10", Play.Do("click btn_cheat_goldkey"));
 		string shown = Play.Do("click btn_cheat_section", "wait 3");
-		Assert.Contains("levels: 60 buttons, open 1-16, locked worlds 3 4", shown);
+		Assert.Contains("levels: 60 buttons, open 1-16, keys 1-60, locked worlds 3 4", shown);
 		Assert.Contains("txt_panel_goldkey_count: 10", shown);
 		Assert.Equal("True", Saved("world2", "world_unlock"));
 	}

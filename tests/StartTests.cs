@@ -12,7 +12,7 @@ public class StartTests
 		string shown = Play.NewGame();
 		Assert.Contains("scene: loading", shown);
 		Assert.Equal("menu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
-		Assert.Contains("levels: 60 buttons, open 1, locked worlds 2 3 4", shown);
+		Assert.Contains("levels: 60 buttons, open 1, keys 1-60, locked worlds 2 3 4", shown);
 		Assert.Equal("World 1", Play.Text("txt_pages_caption"));
 		Assert.False(Play.Get<Button>("btn_lvl_2").interactable);
 	}

@@ -21,6 +21,7 @@ namespace UnityEngine
 		static Dictionary<string, Action> builders = new Dictionary<string, Action>();
 		static Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
 		static bool building, mouseUp;
+		static Action pointer;
 		internal static string scene;
 		internal static AsyncOperation loading;
 		internal static int frame;
@@ -42,6 +43,7 @@ namespace UnityEngine
 			scene = DataPath = null;
 			loading = null;
 			mouseUp = false;
+			pointer = null;
 			frame = 0;
 			Time.time = Time.deltaTime = 0;
 			clock = 0;
@@ -79,7 +81,8 @@ namespace UnityEngine
 
 		public static void SetAxis(string axis, float value) => Input.axes[axis] = value;
 
-		public static void MouseUp() => mouseUp = true;
+		// A mouse release; its handler (a button's or scrollbar's listeners) runs in the next frame, before the behaviours' Update, as Unity's EventSystem does.
+		public static void MouseUp(Action handler = null) { mouseUp = true; pointer = handler; }
 
 		public static void AnimationEvent(Animator animator, string parameter, bool value, params string[] messages) =>
 			animator.clips.Add(new Animator.Clip { parameter = parameter, value = value, messages = messages });
@@ -108,6 +111,10 @@ namespace UnityEngine
 				var b = behaviours[i];
 				if (!b.started && Live(b)) { b.started = true; Call(b, "Start"); }
 			}
+			var handler = pointer;
+			pointer = null;
+			try { handler?.Invoke(); }
+			catch (Exception e) { Fail(e); }
 			Each("Update");
 
 			var due = invokes.Where(t => Due(t.at)).OrderBy(t => t.at).ToList();
