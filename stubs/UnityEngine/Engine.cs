@@ -20,7 +20,7 @@ namespace UnityEngine
 		static List<(Object obj, float at)> destroys = new List<(Object, float)>();
 		static Dictionary<string, Action> builders = new Dictionary<string, Action>();
 		static Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
-		static bool building, mouseUp;
+		static bool building;
 		static Action pointer;
 		internal static string scene;
 		internal static AsyncOperation loading;
@@ -42,7 +42,6 @@ namespace UnityEngine
 			Input.axes.Clear();
 			scene = DataPath = null;
 			loading = null;
-			mouseUp = false;
 			pointer = null;
 			frame = 0;
 			Time.time = Time.deltaTime = 0;
@@ -82,7 +81,7 @@ namespace UnityEngine
 		public static void SetAxis(string axis, float value) => Input.axes[axis] = value;
 
 		// A mouse release; its handler (a button's or scrollbar's listeners) runs in the next frame, before the behaviours' Update, as Unity's EventSystem does.
-		public static void MouseUp(Action handler = null) { mouseUp = true; pointer = handler; }
+		public static void MouseUp(Action handler) => pointer = handler;
 
 		public static void AnimationEvent(Animator animator, string parameter, bool value, params string[] messages) =>
 			animator.clips.Add(new Animator.Clip { parameter = parameter, value = value, messages = messages });
@@ -129,9 +128,8 @@ namespace UnityEngine
 			Each("LateUpdate");
 
 			var events = Input.down.OfType<KeyCode>().Select(k => new Event { type = EventType.KeyDown, keyCode = k }).ToList();
-			if (mouseUp) events.Add(new Event { type = EventType.MouseUp });
+			if (handler != null) events.Add(new Event { type = EventType.MouseUp });
 			events.Add(new Event { type = EventType.Repaint });
-			mouseUp = false;
 			foreach (var e in events)
 			{
 				Labels.Clear();
