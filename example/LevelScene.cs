@@ -209,8 +209,7 @@ public static class LevelScene
 		GameObject train = GameObject.Find("fx_player_train");
 		if (train != null) state += ", trail " + train.GetComponent<ParticleSystemRenderer>().sharedMaterial.mainTexture.name;
 		if (GameObject.Find("dlg_win_active") != null) state += ", win stars " + Enumerable.Range(1, 3).Count(i => GameObject.Find("spr_win_star_" + i + "_fill").GetComponent<Image>().color.r == 1f);
-		Vector3 cam = GameObject.Find("obj_camera").transform.position;
-		return state + ", camera (" + cam.x.ToString("0.##", CultureInfo.InvariantCulture) + ", " + cam.y.ToString("0.##", CultureInfo.InvariantCulture) + ")";
+		return state + ", camera " + Game.Vec(GameObject.Find("obj_camera").transform.position);
 	}
 
 	// The parallax plane's position, its stars and moon (BackgroundGenerate).
