@@ -430,6 +430,32 @@ public class LevelTests
 		Assert.Contains("stars 1", See("level"));
 	}
 
+	// Job 21: a star time written with a decimal point counts the same on a machine that writes decimals with a comma.
+	[Fact]
+	public void StarTimeWithAPointInACommaLocale()
+	{
+		Play.NewGame();
+		string logic = System.IO.Path.Combine(Play.DataPath, "StreamingAssets", "logic.data"), key = "ENCRYPTION_KEY_PLACEHOLDER";
+		string xml = Common.DataProtection.Decrypt(System.IO.File.ReadAllText(logic), key).Replace("<time_stars_3>30</time_stars_3>", "<time_stars_3>2.5</time_stars_3>");
+		System.IO.File.WriteAllText(logic, Common.DataProtection.Encrypt(xml, key));
+		CultureInfo comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		comma.NumberFormat.NumberGroupSeparator = ".";
+		CultureInfo.CurrentCulture = comma;
+		try
+		{
+			Play.Progress(2);
+			if (Play.IsOpen("dlg_tutorial")) Play.Do("press Return", "wait 1");
+			Play.StartLevel(2);
+			Play.Do("wait 4");
+			Assert.Contains("stars 2", See("level"));
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+		}
+	}
+
 	// Job 22: the camera follows the player within the level, the background with parallax, stars and a moon, random ground decor.
 	[Fact]
 	public void CameraBackgroundAndDecor()

@@ -31,7 +31,7 @@ public class ModelLogic : MonoBehaviour
 
 		if (value_str != string.Empty)
 		{
-			value = float.Parse(value_str);
+			value = float.Parse(value_str, System.Globalization.CultureInfo.InvariantCulture);
 			return true;
 		}
 		else
