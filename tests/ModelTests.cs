@@ -231,6 +231,12 @@ public class ModelTests
 		Assert.True(File.Exists(Path.Combine(data, "profile_222", "config_1.data")));
 		Environment.SetEnvironmentVariable("STEAM_USER_ID", "111");
 		Assert.Contains("open 1-3,", Play.Restart());
+		// A build without the Steam object keeps the saves in Data/ itself.
+		GameObject.Find("model_steam").SetActive(false);
+		LevelXmlParser parser = new GameObject().AddComponent<LevelXmlParser>();
+		parser.LoadFromXml("_1");
+		parser.UpdateValueSave("player_info", "max_level", "5");
+		Assert.Contains("<max_level>5</max_level>", Decrypt(Path.Combine(data, "config_1.data")));
 	}
 
 	// Job 24: the menu's texts come from the shipped strings of the system language.

@@ -67,7 +67,7 @@ public class LevelXmlParser : MonoBehaviour {
 			modelSteam = modelSteamObject.GetComponent<ModelSteam>();
 		}
 		
-		string pathFolder  = GetFolderSaves() + "/profile_" + modelSteam.GetSteamId();
+		string pathFolder  = GetFolderSaves() + (modelSteam != null ? "/profile_" + modelSteam.GetSteamId() : string.Empty);
 		
 		if (!Directory.Exists(pathFolder)) 
 		{
@@ -382,9 +382,9 @@ public class LevelXmlParser : MonoBehaviour {
 		XmlNodeList tempList = xmlDataSaves.GetElementsByTagName("tutorial");
 		
 		int tempCount		= tempList.Count;
+		tutorialList = new string[tempCount];
 		if (tempCount > 0)
 		{
-			tutorialList = new string[tempCount];
 		
 			for(int i = 0; i < tempCount; i++)
 			{
