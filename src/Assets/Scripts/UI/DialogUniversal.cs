@@ -103,6 +103,7 @@ public class DialogUniversal : MonoBehaviour
 		}else if (numberSelectedRow > mainRows.Count - 1) {
 			numberSelectedRow = 0;
 		} 
+		if (!mainRows [numberSelectedRow].activeSelf) numberSelectedRow = 0;
 
 		GameObject obj = mainRows [numberSelectedRow];
 

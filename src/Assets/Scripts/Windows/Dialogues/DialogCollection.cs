@@ -87,6 +87,7 @@ public class DialogCollection : MonoBehaviour
     List<ModelCollection.CollectionItemData> allItems = modelCollection.GetItemsList();
     float currentCollectionY = deltaSizeContent;
     int countCrafted = 0;
+    itemCraftedCount = 0;
     indexActiveSlots.Clear();
     for (int i = 0; i < allItems.Count; i++)
     {
@@ -169,6 +170,7 @@ public class DialogCollection : MonoBehaviour
         if (isCollected)
         {
           int number_craft_item = i;
+          buttonCraft.interactable = true;
           buttonCraft.onClick.RemoveAllListeners();
           buttonCraft.onClick.AddListener(() => { CraftItem(number_craft_item); });
           objButtonCraft.transform.Find("spr_slot_craft_key_icon").gameObject.GetComponent<Image>().color = Color.white;
