@@ -48,11 +48,12 @@ namespace UnityEngine
 		public static void LogError(object message) => Engine.Log.Add(message + "");
 	}
 
-	public class WWW
+	public class WWW : IDisposable
 	{
 		public readonly byte[] bytes;
 		public bool isDone => true;
 		public WWW(string url) { bytes = File.ReadAllBytes(url.StartsWith("file://") ? url.Substring(7) : url); }
+		public void Dispose() { }
 	}
 
 	public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }

@@ -158,6 +158,7 @@ public class DialogControl : MonoBehaviour {
 
   private void Select(int direction = 0) {
     if (direction != 0) {
+      previousRawName = string.Empty;
       SubMenu subMenu = menuAllRows[numberSelectedRow].SubMenu;
       for (int i = 0; i < menuAllRows.Count; i++) {
         numberSelectedRow += direction;

@@ -847,6 +847,7 @@ public class Menu : MonoBehaviour {
 		{
 			if ((number_level % oneScreenLevelCount) == 1)
 			{
+				numCurrentScreen = number_level / oneScreenLevelCount;
 				GameObject objScr = GameObject.Find ("scr_" + (numCurrentScreen + 1));
 				if (objScr != null)
 				{

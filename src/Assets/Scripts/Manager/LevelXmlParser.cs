@@ -46,6 +46,7 @@ public class LevelXmlParser : MonoBehaviour {
 				while ( ! reader.isDone) {}
 				string toPath   = Application.persistentDataPath + "/" + xml_name + extension;
 				File.WriteAllBytes(toPath, reader.bytes);
+				reader.Dispose();
 				tempPath = toPath;               
 				break;
 			case RuntimePlatform.OSXPlayer:

@@ -199,7 +199,7 @@ public class PanelStars: MonoBehaviour {
         }
 
         // Update value
-        timerValue.text = objController.TimeFormat(currentRoundTime);
+        timerValue.text = objController.TimeFormat(result);
     }
     
 }

@@ -115,6 +115,7 @@ public class DialogTutorial : MonoBehaviour
 
 	public void Hide () {
 		if (isEnabledHide) {
+			isEnabledHide = false;
 			objGlobal.TutorialAdd(currentId);
 			this.levelData.AddData("tutorials", "tutorial", currentId);
         	mainAnimator.SetBool("show", false);

@@ -253,6 +253,7 @@ public class DialogProfile : MonoBehaviour
 
 				mainRows[i].Obj.GetComponent<Text>().text = text;
 			}
+		Destroy(objLevel);
 	}
 
 	private void ShowDialogDelete()
