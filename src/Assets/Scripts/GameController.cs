@@ -486,11 +486,11 @@ public class GameController : MonoBehaviour {
 	}
 
 	public float GetLevelHeight() {
-		return (float)levelData.GetHeight(); //Метод из LevelXmlParser, который считывает высоту и ширину из нашего конфига 
+		return levelData.GetHeight(); //Метод из LevelXmlParser, который считывает высоту и ширину из нашего конфига 
 	}
 
 	public float GetLevelWidth() {
-		return (float)levelData.GetWidth();
+		return levelData.GetWidth();
 	}
 
 	public GameObject GetStartPlace() {

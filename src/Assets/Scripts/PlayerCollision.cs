@@ -109,7 +109,7 @@ public class PlayerCollision : MonoBehaviour {
 
                 break;
             case "EndLevel":
-                GameObject portalWinInstance = Instantiate(PrfFxPortalWin, objPlayer.transform.position, objPlayer.transform.rotation) as GameObject;
+                GameObject portalWinInstance = Instantiate(PrfFxPortalWin, objPlayer.transform.position, objPlayer.transform.rotation);
                 Destroy(portalWinInstance, 1.0f);
                 dlgWin.Show();
                 objPlayer.SetActive(false);
@@ -127,7 +127,7 @@ public class PlayerCollision : MonoBehaviour {
                 break;
             case "Goldkey":
                 gameController.GoldkeyAdd(1);
-                GameObject effectGet = Instantiate(PrfFxGetkey, col.gameObject.transform.position, col.gameObject.transform.rotation) as GameObject;
+                GameObject effectGet = Instantiate(PrfFxGetkey, col.gameObject.transform.position, col.gameObject.transform.rotation);
                 playerController.UpdateActiveGroundObj();
                 Destroy(col.gameObject);
                 Destroy(effectGet, 0.5f);
@@ -141,7 +141,7 @@ public class PlayerCollision : MonoBehaviour {
             case "Collection":
                 gameController.SaveRemovedElement(col.name);
                 modelCollection.TakeItem(gameController.currentLevel);
-                GameObject effectCollection = Instantiate(PrfFxGetkey, col.gameObject.transform.position, col.gameObject.transform.rotation) as GameObject;
+                GameObject effectCollection = Instantiate(PrfFxGetkey, col.gameObject.transform.position, col.gameObject.transform.rotation);
                 soundFx.Play();
                 Destroy(col.gameObject);
                 Destroy(effectCollection, 0.5f);
@@ -149,7 +149,7 @@ public class PlayerCollision : MonoBehaviour {
             case "Almanac":
                 gameController.SaveRemovedElement(col.name);
 
-                GameObject effectAlmanac = Instantiate(PrfFxGetkey, col.gameObject.transform.position, col.gameObject.transform.rotation) as GameObject;
+                GameObject effectAlmanac = Instantiate(PrfFxGetkey, col.gameObject.transform.position, col.gameObject.transform.rotation);
                 Destroy(col.gameObject);
                 Destroy(effectAlmanac, 0.5f);
 
@@ -328,7 +328,7 @@ public class PlayerCollision : MonoBehaviour {
             // Show train for spawn place
             gameController.SetActivePlayerTrain(true);
 
-            GameObject effectRespawn = Instantiate(PrfFxRespown, objPlayer.transform.position, objPlayer.transform.rotation) as GameObject;
+            GameObject effectRespawn = Instantiate(PrfFxRespown, objPlayer.transform.position, objPlayer.transform.rotation);
             Destroy(effectRespawn, 1.5f);
 
             return true;

@@ -192,7 +192,7 @@ public class Menu : MonoBehaviour {
 			if (k == scrCount)
 			{
 				//Prepare sample
-				GameObject btnLastScr = (GameObject)Instantiate(lastScreenSample);
+				GameObject btnLastScr = Instantiate(lastScreenSample);
 				btnLastScr.SetActive(true);
 				btnLastScr.name = "scr_" + k;
 				btnLastScr.transform.SetParent (GameObject.Find("page_" + k).transform, false);
@@ -202,7 +202,7 @@ public class Menu : MonoBehaviour {
 			}
 
 			//Prepare sample
-			GameObject btnScr = (GameObject)Instantiate(screenSample);
+			GameObject btnScr = Instantiate(screenSample);
 			btnScr.SetActive (true);
 			btnScr.name = "scr_" + k;
 			btnScr.transform.SetParent (GameObject.Find("page_" + k).transform, false);
@@ -244,7 +244,7 @@ public class Menu : MonoBehaviour {
 				float offsetY = -((j-1)/lvlColumnCount)*lvlDeltaY;
 				Vector3 pos = new Vector3 ((startPosX + offsetX) / scaleConst, (startPosY + offsetY) / scaleConst);
 				Quaternion rot = sampleTransform.rotation;
-				GameObject btnNewLevel = Instantiate (buttonLevelSample, pos, rot) as GameObject;
+				GameObject btnNewLevel = Instantiate (buttonLevelSample, pos, rot);
 				btnNewLevel.SetActive (true);
 				btnNewLevel.name = "btn_lvl_" + level_number;
 				btnNewLevel.transform.SetParent (sampleAllLevels.transform, false);
@@ -539,7 +539,7 @@ public class Menu : MonoBehaviour {
 		{
 			Vector3 pos = new Vector3(obj_world_lock.transform.position.x, obj_world_lock.transform.position.y, obj_world_lock.transform.position.z);
 			Quaternion rot = obj_world_lock.transform.rotation;
-			GameObject newObj = Instantiate(fxOpenWorld, pos, rot) as GameObject;
+			GameObject newObj = Instantiate(fxOpenWorld, pos, rot);
 			newObj.name = "fx_unlock_world";
 			Destroy (newObj, 5f);
 
@@ -602,7 +602,7 @@ public class Menu : MonoBehaviour {
 			Transform sampleTransform = screenSample.transform;
 			Vector3 pos = new Vector3 (sampleTransform.position.x + offsetX, sampleTransform.position.y, sampleTransform.position.z);
 			Quaternion rot = sampleTransform.rotation;
-			GameObject newPanel = Instantiate (pnlPageSample, pos, rot) as GameObject;
+			GameObject newPanel = Instantiate (pnlPageSample, pos, rot);
 			newPanel.name = "page_" + k;
 			newPanel.transform.SetParent (panelScroll.transform);
 			
@@ -730,7 +730,7 @@ public class Menu : MonoBehaviour {
 	/// <param name="proportion">Proportion.</param>
 	bool IsScreenProportional(float proportion)
 	{
-		float raw_proportion = (float)Screen.width / (float)Screen.height;
+		float raw_proportion = (float)Screen.width / Screen.height;
 		if (Mathf.Abs(raw_proportion - proportion) < 0.01)
 		{
 			return true;
@@ -853,7 +853,7 @@ public class Menu : MonoBehaviour {
 				{
 					Vector3 pos = new Vector3 (objScr.transform.position.x, objScr.transform.position.y, objScr.transform.position.z);
 					Quaternion rot = objScr.transform.rotation;
-					GameObject newObj = Instantiate (fxUnlockWorld, pos, rot) as GameObject;
+					GameObject newObj = Instantiate (fxUnlockWorld, pos, rot);
 					newObj.name = "fx_unlock_level";
 					Invoke ("TryDestroyUnlockAnim", time_delay);
 				}
@@ -863,7 +863,7 @@ public class Menu : MonoBehaviour {
 				GameObject objLvl = GameObject.Find ("btn_lvl_" + number_level);
 				Vector3 pos = new Vector3(objLvl.transform.position.x, objLvl.transform.position.y, objLvl.transform.position.z);
 				Quaternion rot = objLvl.transform.rotation;
-				GameObject newObj = Instantiate(fxFanfare, pos, rot) as GameObject;
+				GameObject newObj = Instantiate(fxFanfare, pos, rot);
 				newObj.name = "fx_unlock_level";
 				Invoke ("TryDestroyUnlockAnim", time_delay);
 				CheckTutorial (number_level, time_delay);
