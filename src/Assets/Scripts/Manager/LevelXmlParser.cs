@@ -175,7 +175,7 @@ public class LevelXmlParser : MonoBehaviour {
 			}
 		}
 		
-		// [STEP_1] Определяем границы уровня.
+		// Определяем границы уровня.
 		int minX = int.MaxValue;
 		int maxX = int.MinValue;
 		int minY = int.MaxValue;
@@ -198,7 +198,7 @@ public class LevelXmlParser : MonoBehaviour {
 		levelWidth = maxX + 1 - minX;
 		levelHeight = maxY + 1 - minY;
 		
-		// [STEP_2] Сохраняем данные об уровне.
+		// Сохраняем данные об уровне.
 		elementsMatrix = new string[levelWidth, levelHeight];
 		secondPlanMatrix = new string[levelWidth, levelHeight];
 		hintList.Clear();
