@@ -49,7 +49,7 @@ public class DialogCredits : MonoBehaviour {
 
   private void Init() {
     GetAllTexts();
-    float z = beginPosition.y;
+    float posY = beginPosition.y;
     for (int i = 0; i < textList.Count; i++) {
       GameObject txt = Instantiate(rowSample);
       txt.name = "txt_credits_row_" + i;
@@ -60,12 +60,12 @@ public class DialogCredits : MonoBehaviour {
         newTxt = newTxt.Replace("[Title]", string.Empty);
         txtText.color = titleColor;
         txtText.fontSize = titleSize;
-        z = z - titleDeltaY;
+        posY = posY - titleDeltaY;
       } else {
         txtText.color = Color;
         txtText.fontSize = Size;
-        z = z - deltaY; }
-      txt.transform.localPosition = new Vector3(beginPosition.x, z, 0);
+        posY = posY - deltaY; }
+      txt.transform.localPosition = new Vector3(beginPosition.x, posY, 0);
       txtText.text = newTxt;
       if (i == textList.Count - 1) {
         txt.AddComponent<BoxCollider2D>();

@@ -648,26 +648,26 @@ public class GameController : MonoBehaviour {
 	}
 
 	private void GetPosAndSizeLine(int x, int y, int delta_x, int delta_y, out int target_x, out int target_y, out int target_size) {
-		var cur_id = x;
+		var cur_x = x;
 		var cur_y = y;
 		var size = 0; 
 		string id;
 		do {
 			size++;
-			cur_id-=delta_x; 
+			cur_x-=delta_x; 
 			cur_y-=delta_y; 
-			id = levelData.GetElementId(cur_id, cur_y);
+			id = levelData.GetElementId(cur_x, cur_y);
 		} while (IsConstainsGround(id));
-		target_x = cur_id+delta_x;
+		target_x = cur_x+delta_x;
 		target_y = cur_y+delta_y;
-		cur_id = x;
+		cur_x = x;
 		cur_y = y;
 		size--;
 		do {
 			size++;
-			cur_id+=delta_x; 
+			cur_x+=delta_x; 
 			cur_y+=delta_y; 
-			id = levelData.GetElementId(cur_id, cur_y);
+			id = levelData.GetElementId(cur_x, cur_y);
 		} while (IsConstainsGround(id));
 		target_size = size;
 	}

@@ -375,7 +375,7 @@ public class PlayerCollision : MonoBehaviour {
 
 
     // Find item by tag in collision list
-    public bool FindItemCollisionByLayer(string tag) {
+    public bool FindItemCollisionByTag(string tag) {
         for (int i = 0; i < itemsCollision.Count; i++) {
             if (itemsCollision[i].Tag == tag) {
                 return true;

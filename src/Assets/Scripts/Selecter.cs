@@ -9,7 +9,7 @@ public class Selecter : MonoBehaviour
 	public GameObject objFrameSelected;
 
 	private int columnsCount = 1;
-	private int pageCount = 1;
+	private int pageSize = 1;
 	private Action moveLeft;
 	private Action moveRight;
 	private int indexSelected = -1;
@@ -50,7 +50,7 @@ public class Selecter : MonoBehaviour
 	public void SetExtraParameters(int rows, int columns, Action move_left, Action move_right)
 	{
 		columnsCount = columns;
-		pageCount = rows * columns;
+		pageSize = rows * columns;
 		moveLeft = move_left;
 		moveRight = move_right;
 	}
@@ -113,13 +113,13 @@ public class Selecter : MonoBehaviour
 		{
 			return;
 		}
-		int page = GetIndex () / pageCount;
+		int page = GetIndex () / pageSize;
 		indexSelected = index;
-		if (index / pageCount > page)
+		if (index / pageSize > page)
 		{
 			moveRight ();
 		}
-		else if (index / pageCount < page)
+		else if (index / pageSize < page)
 		{
 			moveLeft ();
 		}
@@ -156,7 +156,7 @@ public class Selecter : MonoBehaviour
 			return;
 		}
 		int index = GetIndex ();
-		if (index % pageCount >= columnsCount)
+		if (index % pageSize >= columnsCount)
 		{
 			SelectIndex (index - columnsCount);
 		}
@@ -176,7 +176,7 @@ public class Selecter : MonoBehaviour
 		}
 		int index = GetIndex ();
 		int target = Mathf.Min (index + columnsCount, currentBlock.Count - 1);
-		if (target / columnsCount > index / columnsCount && target / pageCount == index / pageCount)
+		if (target / columnsCount > index / columnsCount && target / pageSize == index / pageSize)
 		{
 			SelectIndex (target);
 		}

@@ -44,11 +44,11 @@ public class ModelCollection : MonoBehaviour
 		string str = string.Empty;
 
 		//-----------------------------------------------------------получаем данные из XML
-		Dictionary<string, string> dictionary1 = levelData.GetCoupleFromLogic("collection_params");
+		Dictionary<string, string> collectionParams = levelData.GetCoupleFromLogic("collection_params");
 		string[] args2;
-		for (int i = 0; i < dictionary1.Count; i++)
+		for (int i = 0; i < collectionParams.Count; i++)
 		{
-			if (dictionary1.TryGetValue("collection_item_" + (i + 1).ToString(), out str))
+			if (collectionParams.TryGetValue("collection_item_" + (i + 1).ToString(), out str))
 			{
 				str = str.Replace(" ", string.Empty);
 				string[] args = str.Split(separator3);
@@ -77,10 +77,10 @@ public class ModelCollection : MonoBehaviour
 
 	public void LoadSave()
 	{
-		Dictionary<string, string> dictionary2 = levelData.GetCoupleFromSave("collection_item_params");
+		Dictionary<string, string> itemParams = levelData.GetCoupleFromSave("collection_item_params");
 		string str;
 		collectList.Clear();
-		if (dictionary2.Count == 0)
+		if (itemParams.Count == 0)
 		{
 			for (int i = 0; i < itemCraftedCount; i++)
 			{
@@ -88,17 +88,17 @@ public class ModelCollection : MonoBehaviour
 				item = new CollectionItemData();
 				item.Crafted = false;
 				item.Parts = new bool[oneItemPartsCount];
-				string str2 = "crafted = " + item.Crafted.ToString() + "; parts = ";
+				string itemValue = "crafted = " + item.Crafted.ToString() + "; parts = ";
 				for (int j = 0; j < oneItemPartsCount; j++)
 				{
 					item.Parts[j] = false;
 					if (j > 0)
-						str2 += ",";
-					str2 += item.Parts[j].ToString();
+						itemValue += ",";
+					itemValue += item.Parts[j].ToString();
 				}
 				collectList.Add(item);
 
-				levelData.UpdateValueSave("collection_item_" + (i + 1).ToString(), "collection_item_params", str2);
+				levelData.UpdateValueSave("collection_item_" + (i + 1).ToString(), "collection_item_params", itemValue);
 			}
 		}
 		else
@@ -109,7 +109,7 @@ public class ModelCollection : MonoBehaviour
 				item = new CollectionItemData();
 				item.Crafted = false;
 				item.Parts = new bool[oneItemPartsCount];
-				if (dictionary2.TryGetValue("collection_item_" + (i + 1).ToString(), out str))
+				if (itemParams.TryGetValue("collection_item_" + (i + 1).ToString(), out str))
 				{
 					str = str.Replace(" ", string.Empty);
 					string[] args = str.Split(separator1);
@@ -162,15 +162,15 @@ public class ModelCollection : MonoBehaviour
 	public void SaveItemData(int index)
 	{
 		CollectionItemData tmpData = collectList[index];
-		string str2 = "crafted = " + tmpData.Crafted.ToString() + "; parts = ";
+		string itemValue = "crafted = " + tmpData.Crafted.ToString() + "; parts = ";
 		for (int n = 0; n < tmpData.Parts.Length; n++)
 		{
 			if (n > 0)
-				str2 += ",";
-			str2 += tmpData.Parts[n].ToString();
+				itemValue += ",";
+			itemValue += tmpData.Parts[n].ToString();
 		}
 
-		levelData.UpdateValueSave("collection_item_" + (index + 1).ToString(), "collection_item_params", str2);
+		levelData.UpdateValueSave("collection_item_" + (index + 1).ToString(), "collection_item_params", itemValue);
 	}
 
 	public List<CollectionItemData> GetItemsList()

@@ -86,7 +86,7 @@ public class DialogCollection : MonoBehaviour
   {
     List<ModelCollection.CollectionItemData> allItems = modelCollection.GetItemsList();
     float currentCollectionY = deltaSizeContent;
-    int countCrafted = 0;
+    int countNotCrafted = 0;
     itemCraftedCount = 0;
     indexActiveSlots.Clear();
     for (int i = 0; i < allItems.Count; i++)
@@ -144,7 +144,7 @@ public class DialogCollection : MonoBehaviour
         currentCollect.SetActive(true);
         imgCrafted.color = Color.black;
         indexActiveSlots.Add(i);
-        countCrafted++;
+        countNotCrafted++;
         currentCollect.transform.localPosition = new Vector2(beginX, currentCollectionY);
         currentCollectionY -= deltaY;
 
@@ -190,7 +190,7 @@ public class DialogCollection : MonoBehaviour
         }
       }
     }
-    trContentItems.gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(trContentItems.gameObject.GetComponent<RectTransform>().sizeDelta.x, beginY + deltaY * countCrafted + deltaSizeContent);
+    trContentItems.gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(trContentItems.gameObject.GetComponent<RectTransform>().sizeDelta.x, beginY + deltaY * countNotCrafted + deltaSizeContent);
     trContentCrafted.gameObject.GetComponent<RectTransform>().sizeDelta = new Vector2(deltaCraftX * modelCollection.GetItemCraftedCount() / 2 + beginY, trContentCrafted.gameObject.GetComponent<RectTransform>().sizeDelta.y);
     SetCounterCraftedItem(itemCraftedCount);
   }
