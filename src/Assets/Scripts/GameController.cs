@@ -458,13 +458,8 @@ public class GameController : MonoBehaviour {
 	}
 
 	private GameObject CloneHintElement(string id, GameObject sample, levelData element_data) {
-		var pos_x = element_data.PosX;
-		var pos_y = element_data.PosY;
-		var el = CloneElement(id, sample, pos_x, pos_y, 0);
-		var targe_x = element_data.TargetX;
-		var targe_y = element_data.TargetY;
-		var targetGroundName = "element_"+targe_x+"_"+targe_y;
-		var ground = GameObject.Find(targetGroundName);
+		var el = CloneElement(id, sample, element_data.PosX, element_data.PosY, 0);
+		var ground = GameObject.Find("element_"+element_data.TargetX+"_"+element_data.TargetY);
 		pnlHint.Add(element_data.Id, el, ground);
 		return el;
 	}

@@ -449,8 +449,7 @@ public class Menu : MonoBehaviour {
 			modelSelecter.SetObjSelected (obj_level);
 			ScrollSetPages (num_screen);
 		}
-		string title_str = allRows.GetRowText ("str_screen_" + (currentPageNumber+1));
-		txtPagesCaption.GetComponent<Text> ().text = title_str;
+		txtPagesCaption.GetComponent<Text> ().text = allRows.GetRowText ("str_screen_" + (currentPageNumber+1));
 		txtPagesCount.GetComponent<Text>().text = "- " + (currentPageNumber+1) + " -";
 	}
 
@@ -631,8 +630,7 @@ public class Menu : MonoBehaviour {
 			if (scrollPageChanged)
 			{
 				txtPagesCount.GetComponent<Text>().text = "- " + (currentPageNumber+1) + " -";
-				string title_str = allRows.GetRowText ("str_screen_" + (currentPageNumber+1));
-				txtPagesCaption.GetComponent<Text> ().text = title_str;
+				txtPagesCaption.GetComponent<Text> ().text = allRows.GetRowText ("str_screen_" + (currentPageNumber+1));
 				CheckButtonLeftRight ();
 				scrollPageChanged = false;
 			}

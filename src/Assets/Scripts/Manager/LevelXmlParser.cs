@@ -326,8 +326,7 @@ public class LevelXmlParser : MonoBehaviour {
 		StringWriter sw = new StringWriter();
 		XmlTextWriter xw = new XmlTextWriter(sw);
 		myxml.WriteTo(xw);
-		string tempText = sw.ToString();
-		return tempText;
+		return sw.ToString();
 	}
 	
 	public void LoadFromXml(string postfix = "")

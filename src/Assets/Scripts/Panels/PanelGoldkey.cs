@@ -30,8 +30,7 @@ public class PanelGoldkey : MonoBehaviour {
 
 
 	public void LoadCount(){
-		int goldkey_count = modelGoldkey.GetCount ();
-		UpdateCount (goldkey_count);
+		UpdateCount (modelGoldkey.GetCount ());
 	}
 	 		
 
